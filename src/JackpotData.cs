@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class JackpotData
+{
+    public float chanceOfJackpot;
+    public float jackpotMultiplier;
+}
