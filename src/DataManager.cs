@@ -136,9 +136,9 @@ public class DataManager : MonoBehaviour
         SaveData.LoadUnlockedTorches();
 
         //Set the loaded characters to reflect the their unlocked state
-        for (int i = 0; i < allCharacterData.charList.Length; i++)
+        for (int i = 0; i < allCharacterData.charList.Count; i++)
         {
-            if (SaveData.IsCharacterUnlocked(allCharacterData.charList[i].store_id))
+            if (SaveData.IsCharacterUnlocked(allCharacterData.charList[i].store_id) == CharacterLockState.Unlocked)
             {
                 allCharacterData.charList[i].lockState = CharacterLockState.Unlocked;
             }
@@ -148,9 +148,9 @@ public class DataManager : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < allTorchData.torchList.Length; i++)
+        for (int i = 0; i < allTorchData.torchList.Count; i++)
         {
-            if (SaveData.IsTorchUnlocked(allTorchData.torchList[i].store_id))
+            if (SaveData.IsTorchUnlocked(allTorchData.torchList[i].store_id) == CharacterLockState.Unlocked)
             {
                 allTorchData.torchList[i].lockState = CharacterLockState.Unlocked;
             }

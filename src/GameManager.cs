@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using MoreMountains.NiceVibrations;
-using VacuumShaders.CurvedWorld.Example;
 
 public class GameManager : MonoBehaviour
 {
@@ -102,7 +101,7 @@ public class GameManager : MonoBehaviour
         adCooldown = RemoteSettingsHandler.GetFloat(RemoteSettingsHandler.AdCooldown, 90);
 
         // - Events
-        eventsActive = RemoteSettingsHandler.GetInt(RemoteSettingsHandler.EventsSwitch) == 1;
+        eventsActive = RemoteSettingsHandler.GetInt(RemoteSettingsHandler.EventsSwitch, 0) == 1;
         eventsVersion = RemoteSettingsHandler.GetInt(RemoteSettingsHandler.EventsVersion, 1);
     }
 

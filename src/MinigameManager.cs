@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Scene singleton that sets up and tears down minigame rounds. Its state is static, so other

@@ -34,7 +34,7 @@ public class PlatformFunction
         return string.Empty;
     }
 
-    public static void SetLocalNotification(string notification_id, string title, string body, string fireDate, int repeatUnit)
+    public static void SetLocalNotification(string notification_id, string title, string body, string fireDate, int repeatUnit = 0)
     {
 
     }

@@ -20,7 +20,7 @@ public class UI_Image_Loc : MonoBehaviour
     //change image
     public void UpdateImage()
     {
-        if(LocManager.instance.currentLanguage == Language.English)
+        if(LocManager.instance.currentLanguage == LocManager.Languages.English)
         {
             imageToSwitch.overrideSprite = ImageEn;
         }

@@ -1,4 +1,3 @@
-using I2.Loc;
 using Keiwando.BigInteger;
 using System.Collections.Generic;
 using UnityEngine;

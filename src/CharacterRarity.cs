@@ -1,0 +1,8 @@
+public enum CharacterRarity
+{
+    Common,
+    Rare,
+    Legendary,
+    VIP,
+    Halloween
+}

@@ -1,0 +1,5 @@
+public enum ChestState
+{
+    Idle,
+    Stunned
+}

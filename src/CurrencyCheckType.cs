@@ -1,0 +1,5 @@
+public enum CurrencyCheckType
+{
+    Add,
+    Remove
+}

@@ -1,0 +1,6 @@
+public enum EnemyState
+{
+    Spawning,
+    Chasing,
+    Roaming
+}

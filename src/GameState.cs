@@ -1,0 +1,9 @@
+public enum GameState
+{
+    Menu,
+    InGame,
+    MiniBoss,
+    GameOver,
+    Paused,
+    FTUE
+}

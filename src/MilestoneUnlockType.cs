@@ -1,0 +1,5 @@
+public enum MilestoneUnlockType
+{
+    Character,
+    Torch
+}

@@ -1,0 +1,199 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Lays the obstacle kits along the run at the global kit difficulty and selects their spawners:
+/// each spawner spawns its enemy, except one that spawns a chest or power-up when one is due. Also
+/// lays the boss wave kits for MinibossManager.
+/// </summary>
+public class ObsKitSpawner : BaseKitSpawner
+{
+    public static ObsKitSpawner Instance = null;
+
+    [Header("Obstacle Kits")]
+    [SerializeField] private GameObject[] obsKits;
+
+    [Header("Boss Wave Kits")]
+    [SerializeField] private GameObject[] bossKits;
+    [SerializeField] private float bossKitDistance = 15.0f;
+
+    [Header("Kit Placement")]
+    [SerializeField] private float kitLength = 30.0f;
+    [SerializeField] private int kitsAhead = 3;
+    [SerializeField] private float startOffset = 30.0f;
+
+    private float nextKitPosition;
+    private float powerupTimer;
+
+    private void Awake()
+    {
+        if (Instance == null) Instance = this;
+    }
+
+    public override void SpawnInitialKits()
+    {
+        EORReset();
+        FillKitsAhead();
+    }
+
+    public void EORReset()
+    {
+        for (int i = activeKits.Count - 1; i > -1; i--)
+        {
+            PopKit(i);
+        }
+
+        nextKitPosition = startOffset;
+        powerupTimer = Random.Range(DesignManager.Instance.powerupFrequencyMin, DesignManager.Instance.powerupFrequencyMax);
+    }
+
+    protected override void CheckForNewKit()
+    {
+        // Chests and power-ups come due after some seconds of running
+        DesignManager.Instance.chestTimer -= Time.deltaTime;
+        powerupTimer -= Time.deltaTime;
+
+        FillKitsAhead();
+
+        float playerPosition = Player.Instance.GetNodePositon().z;
+        while (activeKits.Count > 0 && activeKits[0].transform.position.z + kitLength < playerPosition - kitLength)
+        {
+            PopKit();
+        }
+    }
+
+    private void FillKitsAhead()
+    {
+        float playerPosition = Player.Instance.GetNodePositon().z;
+        while (nextKitPosition < playerPosition + kitLength * kitsAhead)
+        {
+            GameObject kit = SpawnKit(ChooseKit());
+            SelectSpawners(kit.GetComponent<OBSKit>());
+        }
+    }
+
+    /// <summary>
+    /// A random kit no harder than the global kit difficulty, or any kit when none is that easy.
+    /// </summary>
+    private GameObject ChooseKit()
+    {
+        List<GameObject> candidates = new List<GameObject>();
+        for (int i = 0; i < obsKits.Length; i++)
+        {
+            if (obsKits[i].GetComponent<OBSKit>().difficulty <= DesignManager.Instance.globalKitDifficulty)
+            {
+                candidates.Add(obsKits[i]);
+            }
+        }
+
+        if (candidates.Count == 0)
+        {
+            candidates.AddRange(obsKits);
+        }
+
+        return candidates[Random.Range(0, candidates.Count)];
+    }
+
+    private void SelectSpawners(OBSKit _kit)
+    {
+        _kit.currentDifficulty = DesignManager.Instance.globalKitDifficulty;
+
+        EnemySpawner[] spawners = _kit.spawners;
+        if (spawners.Length == 0)
+            return;
+
+        // One spawner of the kit may carry a due special item, if the design has its prefab
+        int specialIndex = -1;
+        SpecialType specialType = SpecialType.Chest;
+        if (DesignManager.Instance.chestTimer <= 0 && DesignManager.specialItemPrefabs.ContainsKey(SpecialType.Chest))
+        {
+            specialIndex = Random.Range(0, spawners.Length);
+            DesignManager.Instance.SetChestTimer();
+        }
+        else if (powerupTimer <= 0 && DesignManager.specialItemPrefabs.ContainsKey(SpecialType.Powerup))
+        {
+            specialIndex = Random.Range(0, spawners.Length);
+            specialType = SpecialType.Powerup;
+            powerupTimer = Random.Range(DesignManager.Instance.powerupFrequencyMin, DesignManager.Instance.powerupFrequencyMax);
+        }
+
+        for (int i = 0; i < spawners.Length; i++)
+        {
+            if (i == specialIndex)
+            {
+                spawners[i].spawningSpecial = true;
+                spawners[i].SelectForSpecial(specialType);
+            }
+            else
+            {
+                spawners[i].SelectForSpawn();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Lays a boss wave kit just ahead of the player with every spawner selected; they spawn on
+    /// their boss countdown.
+    /// </summary>
+    public OBSKit SpawnBossKit()
+    {
+        OBSKit kit = SpawnKit(bossKits[Random.Range(0, bossKits.Length)], true).GetComponent<OBSKit>();
+        kit.currentDifficulty = DesignManager.Instance.globalKitDifficulty;
+
+        for (int i = 0; i < kit.spawners.Length; i++)
+        {
+            kit.spawners[i].SelectForSpawn();
+        }
+
+        return kit;
+    }
+
+    /// <summary>
+    /// Lays the kit at the end of the run's kits, or with _overridePosition bossKitDistance ahead of
+    /// the player without moving the end of the run.
+    /// </summary>
+    protected override GameObject SpawnKit(GameObject _kitToSpawn, bool _overridePosition = false)
+    {
+        if (!recycleStacks.ContainsKey(_kitToSpawn.name))
+        {
+            recycleStacks.Add(_kitToSpawn.name, new RecycleStack());
+        }
+
+        GameObject kit = recycleStacks[_kitToSpawn.name].RetrieveOrCreate(_kitToSpawn, true);
+        kit.transform.SetParent(kitParent);
+
+        if (_overridePosition)
+        {
+            kit.transform.position = new Vector3(0, 0, Player.Instance.GetNodePositon().z + bossKitDistance);
+        }
+        else
+        {
+            kit.transform.position = new Vector3(0, 0, nextKitPosition);
+            nextKitPosition += kitLength;
+        }
+
+        activeKits.Add(kit);
+        return kit;
+    }
+
+    /// <summary>
+    /// Normal kits go back to their stack with their spawners reset. Boss kits are destroyed
+    /// instead: their spawners only learn they are boss spawners in Start, which a reused kit
+    /// does not run again.
+    /// </summary>
+    protected override void PopKit(int _index = 0)
+    {
+        GameObject kitToPop = activeKits[_index];
+        OBSKit kit = kitToPop.GetComponent<OBSKit>();
+
+        if (kit.isBossBattle)
+        {
+            activeKits.RemoveAt(_index);
+            Destroy(kitToPop);
+            return;
+        }
+
+        kit.ResetKit();
+        base.PopKit(_index);
+    }
+}
