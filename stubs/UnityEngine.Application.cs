@@ -10,7 +10,7 @@ namespace UnityEngine
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
-    public static class Application
+    public static partial class Application
     {
         public static RuntimePlatform platform =>
             RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
@@ -31,7 +31,7 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
     }
 
-    public static class Screen
+    public static partial class Screen
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
@@ -40,12 +40,12 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
-    public static class SystemInfo
+    public static partial class SystemInfo
     {
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static bool isDebugBuild => true;
         public static void Log(object message) => Write("", message);
@@ -62,7 +62,7 @@ namespace UnityEngine
         static void Write(string prefix, object message) => Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
     }
 
-    public static class Random
+    public static partial class Random
     {
         static System.Random s_Random = new System.Random();
         public static void InitState(int seed) => s_Random = new System.Random(seed);

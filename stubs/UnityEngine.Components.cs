@@ -102,7 +102,7 @@ namespace UnityEngine
         public float intensity { get; set; } = 1f;
     }
 
-    public static class RenderSettings
+    public static partial class RenderSettings
     {
         public static bool fog { get; set; }
         public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f);
@@ -142,7 +142,7 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Keyframe
+    public partial struct Keyframe
     {
         public float time, value, inTangent, outTangent;
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
@@ -230,12 +230,12 @@ namespace UnityEngine
     #endregion
 
     #region Editor-only drawing
-    public static class Gizmos
+    public static partial class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
-    public static class GUILayout
+    public static partial class GUILayout
     {
         public static void Label(string text, params object[] options) { }
     }

@@ -8,7 +8,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
-    public abstract class UnityEventBase
+    public abstract partial class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> m_Listeners = new List<Delegate>();
         public void RemoveAllListeners() => m_Listeners.Clear();
@@ -17,7 +17,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
+    public partial class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
@@ -25,7 +25,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public partial class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);

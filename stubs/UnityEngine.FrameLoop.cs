@@ -7,7 +7,7 @@ using System.Diagnostics;
 namespace UnityEngine
 {
     // The host's (and tests') entry: runs one frame of dt seconds; resets the world between tests.
-    public static class FrameLoop
+    public static partial class FrameLoop
     {
         public static IEnumerable<GameObject> AllRoots
         {
@@ -83,7 +83,7 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
     }
 
-    public static class Time
+    public static partial class Time
     {
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static float s_TimeScale = 1f;
@@ -106,14 +106,14 @@ namespace UnityEngine
         internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; s_TimeScale = 1; }
     }
 
-    public class YieldInstruction { }
+    public partial class YieldInstruction { }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed partial class WaitForSeconds : YieldInstruction
     {
         internal readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
+    public partial class WaitForSecondsRealtime : CustomYieldInstruction
     {
         float m_End = -1;
         public float waitTime { get; set; }
@@ -129,25 +129,25 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction
+    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
+    public abstract partial class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
+    public sealed partial class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
+    public sealed partial class WaitWhile : CustomYieldInstruction
     {
         readonly Func<bool> m_Predicate;
         public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => m_Predicate();
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed partial class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;

@@ -6,7 +6,7 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
 
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
@@ -15,7 +15,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public static class Input
+    public static partial class Input
     {
         sealed class Finger { public Touch touch; public TouchPhase? pending; public Vector2 pendingPosition; }
 

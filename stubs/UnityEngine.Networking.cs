@@ -20,7 +20,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
+    public partial class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
     }
@@ -109,16 +109,16 @@ namespace UnityEngine.Networking
         public void Dispose() { }
     }
 
-    public class DownloadHandler
+    public partial class DownloadHandler
     {
         byte[] m_Data = Array.Empty<byte>();
         public byte[] data => m_Data;
         public string text => Encoding.UTF8.GetString(m_Data);
         internal virtual void Receive(byte[] body) => m_Data = body;
     }
-    public class DownloadHandlerBuffer : DownloadHandler { }
+    public partial class DownloadHandlerBuffer : DownloadHandler { }
 
-    public class DownloadHandlerTexture : DownloadHandler
+    public partial class DownloadHandlerTexture : DownloadHandler
     {
         Texture2D m_Texture;
         public Texture2D texture => m_Texture;
@@ -132,16 +132,16 @@ namespace UnityEngine.Networking
         public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
     }
 
-    public class UploadHandler
+    public partial class UploadHandler
     {
         public byte[] data { get; protected set; }
     }
-    public class UploadHandlerRaw : UploadHandler
+    public partial class UploadHandlerRaw : UploadHandler
     {
         public UploadHandlerRaw(byte[] data) { this.data = data; }
     }
 
-    public static class UnityWebRequestTexture
+    public static partial class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerTexture(), null);
     }

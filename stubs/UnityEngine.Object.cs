@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the base Object (identity, null when destroyed), Instantiate, Destroy and finding objects. Renders nothing.
+// Stand-in for the Unity engine: the base Object (identity, null when destroyed), Instantiate and Destroy. Renders nothing.
 using System;
 
 namespace UnityEngine
@@ -55,7 +55,7 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    public class UnityException : System.Exception
+    public partial class UnityException : System.Exception
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }

@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public static class PlayerPrefs
+    public static partial class PlayerPrefs
     {
         // File layout: {"ints":{"key":1}, "floats":{"key":0.5}, "strings":{"key":"text"}}.
         sealed class Store
