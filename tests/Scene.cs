@@ -1,0 +1,59 @@
+// Test helper: starts the game scene the way the host does, on a fresh prefs file, and runs frames in game time.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Scene
+{
+    /// <summary>Builds the scene on a new prefs file (optionally holding _prefs, the prefs file's JSON) and runs its first frame.</summary>
+    public static void Start(string _prefs = null, string _scene = "Game")
+    {
+        string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+        if (_prefs != null)
+        {
+            File.WriteAllText(file, _prefs);
+        }
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
+        PlayerPrefs.Reload();
+        Time.timeScale = 1;
+        SceneBuilder.Build(_scene);
+        FrameLoop.RunFrame(0.02f);
+    }
+
+    /// <summary>Starts again on the same prefs file, as a second launch of the program would.</summary>
+    public static void Restart(string _scene = "Game")
+    {
+        FrameLoop.Broadcast("OnApplicationQuit");
+        PlayerPrefs.Save();
+        PlayerPrefs.Reload();
+        Time.timeScale = 1;
+        SceneBuilder.Build(_scene);
+        FrameLoop.RunFrame(0.02f);
+    }
+
+    /// <summary>One line of the host's typed input (`wait` is wall-clock there: use Frames instead).</summary>
+    public static void Run(string _line)
+    {
+        Program.Run(_line);
+    }
+
+    /// <summary>Runs frames for that many seconds of game time (frames still run while time is stopped).</summary>
+    public static void Frames(float _seconds, float _dt = 0.05f)
+    {
+        for (float t = 0; t < _seconds; t += _dt)
+        {
+            FrameLoop.RunFrame(_dt);
+        }
+    }
+
+    public static string Screen()
+    {
+        return SceneBuilder.Screen();
+    }
+
+    /// <summary>A tutorial-done player, as the prefs file holds it.</summary>
+    public const string TutorialDone = "{\"ints\":{\"ftueComplete\":1}}";
+}
