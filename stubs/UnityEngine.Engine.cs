@@ -55,10 +55,12 @@ namespace UnityEngine
         #endregion
 
         #region Activation
-        internal static void ComponentAdded(Component c)
+        // An added component is filled at once (a clone only once its copied values are in, when it is activated).
+        internal static void ComponentAdded(Component c, bool fill = false)
         {
             if (!(c is MonoBehaviour mb)) return;
             Behaviours.Add(mb);
+            if (fill) Fill(mb, s_FillDepth);
             if (!mb.m_GameObject.activeInHierarchy) return;
             Fill(mb, s_FillDepth);
             Wake(mb);

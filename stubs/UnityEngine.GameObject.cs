@@ -63,7 +63,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
-            Engine.ComponentAdded(c);
+            Engine.ComponentAdded(c, true);
             return c;
         }
 
