@@ -112,17 +112,17 @@ public static class Program
         Frame();
     }
 
-    /// <summary>Calls Type.Method, static or on the scene's component of that type, with at most one argument.</summary>
+    /// <summary>Calls Type.Method, static or on the scene's component of that type, with at most one argument (optional ones after it keep their defaults).</summary>
     static void Call(string _name, string _argument)
     {
         int dot = _name.LastIndexOf('.');
         Type type = SceneBuilder.FindType(_name.Substring(0, dot));
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
-            .Where(m => m.Name == _name.Substring(dot + 1) && m.GetParameters().Length <= 1)
+            .Where(m => m.Name == _name.Substring(dot + 1) && m.GetParameters().Count(p => !p.HasDefaultValue) <= 1)
             .OrderBy(m => m.GetParameters().Length == (_argument.Length > 0 ? 1 : 0) ? 0 : 1)
             .FirstOrDefault() ?? throw new MissingMethodException(_name);
         object target = method.IsStatic ? null : SceneBuilder.FindComponent(type.Name);
-        object[] arguments = method.GetParameters().Select(p => Convert(_argument, p)).ToArray();
+        object[] arguments = method.GetParameters().Select((p, i) => i == 0 ? Convert(_argument, p) : p.DefaultValue).ToArray();
         object result = method.Invoke(target, arguments);
         if (method.ReturnType != typeof(void))
         {

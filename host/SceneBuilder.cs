@@ -18,6 +18,7 @@ public static class SceneBuilder
     public static GameObject Build(string _scene)
     {
         FrameLoop.ResetWorld();
+        panels = null;
         root = new GameObject(_scene);
         root.SetActive(false);
         switch (_scene)
@@ -45,15 +46,18 @@ public static class SceneBuilder
         prefabs.SetActive(false);
 
         // The panels are built first, inactive, so the managers can point into them; they sit after the
-        // managers in the hierarchy, so every manager wakes before any panel.
+        // managers in the hierarchy, so every manager wakes before any panel. Besides the splash, the
+        // distance bar starts shown: the menu and the run both show it, and the menu's store hides it; and
+        // the upgrade bar, which sits in the menu and which the run hides.
         GameObject canvas = new GameObject("Canvas");
         panels = new GameObject[Enum.GetValues(typeof(PanelID)).Length];
         foreach (PanelID id in Enum.GetValues(typeof(PanelID)))
         {
             panels[(int)id] = new GameObject(id.ToString());
             panels[(int)id].transform.SetParent(canvas.transform, false);
-            panels[(int)id].SetActive(id == PanelID.Splash);
+            panels[(int)id].SetActive(id == PanelID.Splash || id == PanelID.Distance || id == PanelID.Upgrades);
         }
+        panels[(int)PanelID.Upgrades].transform.SetParent(panels[(int)PanelID.MainMenu].transform, false);
         GameObject managers = new GameObject("Managers");
         managers.transform.SetParent(root.transform, false);
         canvas.transform.SetParent(root.transform, false);
@@ -89,6 +93,10 @@ public static class SceneBuilder
 
         Player player = Add<Player>("Player", managers);
         Set(player, "bodyPrefabs", CharacterIds().Select(id => Prefab<Transform>(id).gameObject).ToArray());
+        // The torch's light: the trigger collider that stuns enemies and chests (the host delivers its contacts).
+        GameObject torchLight = Child("FlashLight", player.transform.Find("playerNode").gameObject);
+        torchLight.tag = "FlashLight";
+        torchLight.AddComponent<BoxCollider>().isTrigger = true;
         Set(Add<CheckpointManager>("CheckpointManager", managers), "checkpointPrefab", Prefab<Checkpoint>("Checkpoint").gameObject);
         Add<PFXManager>("PFXManager", managers);
         Add<PowerupManager>("PowerupManager", managers);
@@ -98,45 +106,93 @@ public static class SceneBuilder
         Add<UICharacterSpawner>("UICharacterSpawner", managers);
         Add<EnvPFXManager>("EnvPFXManager", managers);
         Add<AdManager>("AdManager", managers);
-        Add<NativeAdContainer>("NativeAdContainer", managers);
+        BuildNativeAd(managers, canvas);
         Add<AppsflyerManager>("AppsflyerManager", managers);
         Add<UAManager>("UAManager", managers);
         Add<IAPManager>("IAPManager", managers);
         Add<LeaderboardsManager>("LeaderboardsManager", managers);
         Add<CDKeyManager>("CDKeyManager", managers);
         Add<MinigameManager>("MinigameManager", managers);
-        Add<InputHandler>("InputHandler", managers);
-        Add<UI_AchievementsUnlock>("UI_AchievementsUnlock", managers);
+        Add<InputHandler>("InputHandler", managers).doubleTapTime = 0.3f;
+        // The unlock banner: an overlay after the panels, its text on it.
+        UI_AchievementsUnlock unlock = Add<UI_AchievementsUnlock>("UI_AchievementsUnlock", managers);
+        Transform banner = unlock.transform.Find("banner");
+        banner.name = "AchievementBanner";
+        banner.SetParent(canvas.transform, false);
+        unlock.transform.Find("achievementText").SetParent(banner, false);
+        banner.gameObject.SetActive(false);
 
         GameObject menu = panels[(int)PanelID.MainMenu];
         Add<UI_Currency>("Currency", menu);
-        Adopt(Add<OwlLogic>("OwlLogic", managers), menu, "owl", "owlAdPopup", "rewardText");
-        Adopt(Add<FirstPurchasePackage>("FirstPurchasePackage", managers), menu, "fppButton", "timerText", "offerWindow");
+        // The owl and the offer: a labelled button on the menu each, and the window it opens.
+        OwlLogic owl = Add<OwlLogic>("OwlLogic", managers);
+        Adopt(owl, menu, "owl", "owlAdPopup");
+        Adopt(owl, menu.transform.Find("owlAdPopup").gameObject, "rewardText");
+        menu.transform.Find("owl").gameObject.AddComponent<Text>().text = "Owl";
+        FirstPurchasePackage offer = Add<FirstPurchasePackage>("FirstPurchasePackage", managers);
+        Adopt(offer, menu, "fppButton", "offerWindow");
+        Adopt(offer, menu.transform.Find("fppButton").gameObject, "timerText");
+        menu.transform.Find("offerWindow").gameObject.AddComponent<Text>().text = "First purchase pack";
         Add<CrossPromoPopUp>("CrossPromoPopUp", panels[(int)PanelID.EOR]);
-        BuildDuels(managers, panels[(int)PanelID.Duels]);
+        BuildDuels(panels[(int)PanelID.Duels]);
 
         menu.AddComponent<UI_MainMenu>();
+        menu.transform.Find("eventsButton").gameObject.AddComponent<Text>().text = "Events";
+        menu.transform.Find("achievementAlert").gameObject.AddComponent<Text>().text = "!";
         panels[(int)PanelID.EOR].AddComponent<UI_EOR>();
+        // The end of round's ad buttons animate their inactive state.
+        foreach (Button button in panels[(int)PanelID.EOR].GetComponentsInChildren<Button>(true))
+        {
+            button.gameObject.AddComponent<Animator>();
+        }
         UI_FTUE ftue = panels[(int)PanelID.FTUE].AddComponent<UI_FTUE>();
         Set(ftue, "ftueData", new[] { "Tap and hold to shine your torch", "Stun the ghosts before they reach you", "Run as far as you can" }
             .Select(step => FtuePanel(panels[(int)PanelID.FTUE], step)).ToArray());
+        Set(ftue, "upgradesFTUE", FtuePanel(panels[(int)PanelID.FTUE], "Spend your coins on upgrades"));
+        Set(ftue, "noPowerFTUE", FtuePanel(panels[(int)PanelID.FTUE], "Your torch is running out: keep it off to recharge"));
         UI_HUD hud = panels[(int)PanelID.HUD].AddComponent<UI_HUD>();
         Set(hud, "scorePopup", Prefab<ScorePopup>("ScorePopup").gameObject);
         Set(hud, "criticalPopup", Prefab<ScorePopup>("CriticalPopup").gameObject);
         Set(hud, "tickerPopup", Prefab<ScorePopup>("TickerPopup").gameObject);
-        Add<JoyStick>("JoyStick", panels[(int)PanelID.HUD]);
+        Set(hud, "batteryFullColour", new Color(0.3f, 1f, 0.3f));
+        Set(hud, "batteryMidColour", new Color(1f, 0.8f, 0.2f));
+        Set(hud, "batteryEmptyColour", Color.red);
+        JoyStick joyStick = Add<JoyStick>("JoyStick", panels[(int)PanelID.HUD]);
+        Set(joyStick, "maxRangeFromCentre", 1f);
+        Set(joyStick, "maxScreenPos", 0.25f);
+        // The runner's steering, which would listen to the stick, is not in the scripts: the host prints the axis.
+        JoyStick.OnAxisChange = _axis => Debug.Log("JoyStick axis " + _axis);
         panels[(int)PanelID.Pause].AddComponent<UI_Pause>();
         UI_Achievements achievements = panels[(int)PanelID.Achievements].AddComponent<UI_Achievements>();
-        Set(achievements, "achievementPrefab", Prefab<AchievementItem>("AchievementItem").gameObject);
+        AchievementItem achievementItem = Prefab<AchievementItem>("AchievementItem");
+        achievementItem.transform.Find("claimButton").gameObject.AddComponent<Text>().text = "Claim";
+        Set(achievements, "achievementPrefab", achievementItem.gameObject);
+        achievements.claimPFX = Effect("AchievementClaim");
+        achievements.transform.Find("readyToClaimParent").gameObject.AddComponent<Text>().text = "Ready to claim";
+        achievements.transform.Find("completedParent").gameObject.AddComponent<Text>().text = "Completed";
+        achievements.transform.Find("progressParent").gameObject.AddComponent<Text>().text = "In progress";
         UI_Store store = panels[(int)PanelID.Store].AddComponent<UI_Store>();
-        HorizontalScrollSnap snap = Add<HorizontalScrollSnap>("ScrollSnap", panels[(int)PanelID.Store]);
-        GameObject content = Child("Content", snap.gameObject);
-        Set(snap, "content", content.transform);
-        Set(snap.gameObject.AddComponent<ScrollShrink>(), "content", content.transform);
-        Set(store, "scrollSnap", snap);
-        Set(store, "charactersParent", content.transform);
+        // The scroll snap is the store's own (its placeholder), the items spawn under its content; the left
+        // column's rarity badges and buttons are labelled, and the texts that sit on a button show with it.
+        HorizontalScrollSnap snap = store.transform.Find("scrollSnap").GetComponent<HorizontalScrollSnap>();
+        Transform content = snap.transform.Find("content");
+        Set(snap.gameObject.AddComponent<ScrollShrink>(), "content", content);
+        Set(store, "charactersParent", content);
+        foreach (string[] button in new[] { new[] { "rarityCommon", "Common" }, new[] { "rarityRare", "Rare" }, new[] { "rarityLegendary", "Legendary" },
+            new[] { "rarityVIP", "VIP" }, new[] { "rarityHalloween", "Halloween" }, new[] { "equipButton", "Equip" }, new[] { "equipedButton", "Equipped" }, new[] { "rentButton", "Rent" },
+            new[] { "vipButton", "VIP" }, new[] { "unlockAtButton", "Locked", "unlockAtText" }, new[] { "buyButtonIAP", "Buy", "iapCostText" },
+            new[] { "buyButtonAds", "Watch ad", "adsCurrentText", "adsTargetText" } })
+        {
+            Transform buttonObject = store.transform.Find(button[0]);
+            buttonObject.gameObject.AddComponent<Text>().text = button[1];
+            foreach (string onIt in button.Skip(2))
+            {
+                store.transform.Find(onIt).SetParent(buttonObject, false);
+            }
+        }
         panels[(int)PanelID.Splash].AddComponent<UI_Splash>();
         panels[(int)PanelID.OfflineCoins].AddComponent<UI_OfflineCoins>();
+        panels[(int)PanelID.OfflineCoins].transform.Find("doubleCoinsButton").gameObject.AddComponent<Animator>();
         UI_Distance distance = panels[(int)PanelID.Distance].AddComponent<UI_Distance>();
         Set(distance, "distanceHierachies", Enum.GetValues(typeof(MinigameType)).Cast<MinigameType>()
             .Select(type => new DistanceHieracy { currentType = type, hierachy = Child(type + "Distance", panels[(int)PanelID.Distance]) }).ToArray());
@@ -162,6 +218,12 @@ public static class SceneBuilder
             else if (id == PopupWindowContainer.PopupIDs.FreeCharacter)
             {
                 window.AddComponent<FreeCharacterPopup>();
+            }
+            else if (id == PopupWindowContainer.PopupIDs.Subscription)
+            {
+                // The VIP offer's words are its art: the game passes it no texts.
+                window.AddComponent<PopupMessageBase>();
+                window.AddComponent<Text>().text = "VIP membership";
             }
             else
             {
@@ -206,26 +268,57 @@ public static class SceneBuilder
         {
             EnemySpawner spawner = Add<EnemySpawner>("Spawner" + i, kit.gameObject);
             spawner.enemyToSpawn = _types[i % _types.Length];
+            spawner.spawnFromGround = i == 2;
             spawner.transform.localPosition = new Vector3(i * 2 - 2, 0, i * 8);
         }
         return kit.gameObject;
     }
 
-    /// <summary>The tournament client, with its lists and popups under the tournaments panel.</summary>
-    static void BuildDuels(GameObject _managers, GameObject _panel)
+    /// <summary>The tournaments panel carries its client, DuelsManager, so opening the panel runs its OnEnable (a finished
+    /// round's score is submitted, the list loaded); its lists, details, result popup and name entry are the panel's
+    /// children the stand-in made for its references, nested where the code expects them.</summary>
+    static void BuildDuels(GameObject _panel)
     {
-        DuelsManager duels = Add<DuelsManager>("DuelsManager", _managers);
-        Adopt(duels, _panel, "tournamentListHierarchy", "tournamentListParent", "listErrorHierarchy", "leaderboardHierarchy", "leaderboardParent", "nameEntryHierarchy", "playerNameInput", "playerNameFilter");
-        Set(duels, "tournamentListItemPrefab", Prefab<TournamentListItem>("TournamentListItem").gameObject);
-        Set(duels, "leaderboardListItemPrefab", Prefab<LeaderboardListItem>("LeaderboardListItem").gameObject);
-        duels.featuredPrizePrefab = Prefab<TournamentPrizeItemFeatured>("FeaturedPrizeItem").gameObject;
-        TournamentDetails details = Add<TournamentDetails>("TournamentDetails", _panel);
-        Set(details, "prizeItemPrefab", Prefab<TournamentPrizeItem>("PrizeItem").gameObject);
+        DuelsManager duels = _panel.AddComponent<DuelsManager>();
+        Transform panel = _panel.transform;
+        panel.Find("tournamentListParent").SetParent(panel.Find("tournamentListHierarchy"), false);
+        panel.Find("leaderboardParent").SetParent(panel.Find("leaderboardHierarchy"), false);
+        panel.Find("listErrorHierarchy").gameObject.AddComponent<Text>().text = "The tournaments could not be loaded. Try again later.";
+        Replace(duels, "tournamentListItemPrefab", Prefab<TournamentListItem>("TournamentListItem").gameObject);
+        Replace(duels, "leaderboardListItemPrefab", Prefab<LeaderboardListItem>("LeaderboardListItem").gameObject);
+        Replace(duels, "featuredPrizePrefab", Prefab<TournamentPrizeItemFeatured>("FeaturedPrizeItem").gameObject);
+        TournamentDetails details = panel.Find("tournamentDetails").GetComponent<TournamentDetails>();
+        Replace(details, "prizeItemPrefab", Prefab<TournamentPrizeItem>("PrizeItem").gameObject);
         details.gameObject.SetActive(false);
-        Set(duels, "tournamentDetails", details);
-        RecentTournamentPopup recent = Add<RecentTournamentPopup>("RecentTournamentPopup", _panel);
+        duels.enableWhenFeaturedEvent = new[] { Child("FeaturedLayout", details.gameObject) };
+        duels.enableWhenNotFeaturedEvent = new[] { Child("NormalLayout", details.gameObject) };
+        // Its own object, so that its prize items get their labels too.
+        RecentTournamentPopup recent = Add<RecentTournamentPopup>("recentTournamentPopup", _panel);
+        Replace(duels, "recentTournamentPopup", recent);
         recent.gameObject.SetActive(false);
-        Set(duels, "recentTournamentPopup", recent);
+
+        // The player's name entry: the filter cleans the input, and the confirm button is live while the input's label
+        // (the text it shows as it is typed) holds a name.
+        Transform nameEntry = panel.Find("nameEntryHierarchy");
+        InputField input = panel.Find("playerNameInput").GetComponent<InputField>();
+        input.transform.SetParent(nameEntry, false);
+        TextInputFilter filter = panel.Find("playerNameFilter").GetComponent<TextInputFilter>();
+        filter.transform.SetParent(nameEntry, false);
+        Replace(filter, "inputText", input);
+        EnableButtonIfTextIsValid confirm = Add<EnableButtonIfTextIsValid>("ConfirmButton", nameEntry.gameObject);
+        Text inputLabel = confirm.transform.Find("textLabel").GetComponent<Text>();
+        inputLabel.transform.SetParent(input.transform, false);
+        input.onValueChanged.AddListener(_text => inputLabel.text = _text);
+        nameEntry.gameObject.SetActive(false);
+    }
+
+    /// <summary>Sets the field to the scene's object in place of the blank placeholder the stand-in made, which goes.</summary>
+    static void Replace(Component _component, string _field, UnityEngine.Object _value)
+    {
+        FieldInfo info = _component.GetType().GetField(_field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        UnityEngine.Object placeholder = (UnityEngine.Object)info.GetValue(_component);
+        UnityEngine.Object.DestroyImmediate(placeholder is Component component ? component.gameObject : placeholder);
+        info.SetValue(_component, _value);
     }
 
     static FTUEPanelData FtuePanel(GameObject _panel, string _text)
@@ -234,6 +327,32 @@ public static class SceneBuilder
         step.AddComponent<Text>().text = _text;
         step.SetActive(false);
         return new FTUEPanelData { panel = step, animator = step.AddComponent<Animator>(), animToPlay = "Show" };
+    }
+
+    /// <summary>The native ad: its two layouts, children named as the container looks them up, in an overlay
+    /// hidden until an ad is shown. The layouts are left unset, so Awake finds them by name.</summary>
+    static void BuildNativeAd(GameObject _managers, GameObject _canvas)
+    {
+        NativeAdContainer native = Add<NativeAdContainer>("NativeAdContainer", _managers);
+        GameObject container = Child("NativeAd", _canvas);
+        container.SetActive(false);
+        Set(native, "container", container);
+        Set(native, "background", Child("Background", container).AddComponent<Button>());
+        foreach (string layout in new[] { "WebAdContainer", "AppAdContainer" })
+        {
+            GameObject ad = Child(layout, container);
+            ad.AddComponent<Image>();
+            ad.AddComponent<Button>();
+            Child("ButtonClose", ad).AddComponent<Button>();
+            Child("Name", ad).AddComponent<Text>();
+            Child("Description", ad).AddComponent<Text>();
+            Child("Icon", ad).AddComponent<Image>();
+            Child(layout == "WebAdContainer" ? "AdImage" : "InstallStatus", ad).AddComponent(layout == "WebAdContainer" ? typeof(Image) : typeof(Text));
+        }
+        foreach (string field in new[] { "webAd", "appAd", "installStatus", "adImage" })
+        {
+            Set(native, field, null);
+        }
     }
 
     /// <summary>The ids of the store's items, from the data the game loads.</summary>
@@ -298,24 +417,28 @@ public static class SceneBuilder
     public static Component FindComponent(string _typeName)
     {
         Type type = FindType(_typeName);
-        Component[] all = root.GetComponentsInChildren(type, true);
+        Component[] all = FrameLoop.AllRoots.SelectMany(r => r.GetComponentsInChildren(type, true)).ToArray();
         return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault()
             ?? throw new InvalidOperationException("no " + _typeName + " in the scene");
     }
 
-    /// <summary>The stand-in for the display: each active panel and the active texts under it.</summary>
+    /// <summary>The stand-in for the display: each active panel or overlay (the canvas's children) and the active texts and sliders under it.</summary>
     public static string Screen()
     {
         StringBuilder text = new StringBuilder();
-        IEnumerable<GameObject> shown = panels != null ? panels.Where(p => p != null) : new[] { root };
+        IEnumerable<GameObject> shown = panels != null ? panels[0].transform.parent.Cast<Transform>().Select(t => t.gameObject) : new[] { root };
         foreach (GameObject panel in shown.Where(p => p.activeInHierarchy))
         {
             text.AppendLine("[" + panel.name + "]");
-            foreach (Text label in panel.GetComponentsInChildren<Text>(false))
+            foreach (Behaviour shownPart in panel.GetComponentsInChildren<Behaviour>(false))
             {
-                if (!string.IsNullOrEmpty(label.text))
+                if (shownPart is Text label && !string.IsNullOrEmpty(label.text))
                 {
                     text.AppendLine("  " + label.gameObject.name + ": " + label.text.Replace("\n", " | "));
+                }
+                else if (shownPart is Slider slider)
+                {
+                    text.AppendLine("  " + slider.gameObject.name + " (slider): " + slider.value.ToString("0.##"));
                 }
             }
             foreach (InputField input in panel.GetComponentsInChildren<InputField>(false))

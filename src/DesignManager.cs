@@ -63,6 +63,20 @@ public class DesignManager : MonoBehaviour
             fogTintColour = new Color(0.16f, 0.2f, 0.3f, 1f),
             pfxTintColour = new Color(0.5f, 0.6f, 0.8f, 1f),
             enemyTintColour = Color.white
+        },
+        new EnvTintColours
+        {
+            type = EnvironmentType.Forest,
+            fogTintColour = new Color(0.12f, 0.25f, 0.18f, 1f),
+            pfxTintColour = new Color(0.5f, 0.8f, 0.5f, 1f),
+            enemyTintColour = Color.white
+        },
+        new EnvTintColours
+        {
+            type = EnvironmentType.Swamp,
+            fogTintColour = new Color(0.2f, 0.22f, 0.12f, 1f),
+            pfxTintColour = new Color(0.7f, 0.75f, 0.4f, 1f),
+            enemyTintColour = Color.white
         }
     };
     public static Dictionary<EnvironmentType, EnvTintColours> tintColours = new Dictionary<EnvironmentType, EnvTintColours>();

@@ -161,6 +161,7 @@ public class GameManager : MonoBehaviour
     #region sub functions
     public void StartGame()
     {
+        awaitingAdPlay = false;
         if (SaveData.GetGamesPlayed() == 0)
         {
             EventPush.PushEvent("TutorialNew");

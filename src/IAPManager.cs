@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// Real-money purchases through Unity IAP: one non-consumable product "ghostpop_" + store_id for
-/// each IAP character and torch, and the VIP subscription. A paid purchase unlocks its item and is
+/// each IAP character and torch, the first-purchase pack and the VIP subscription. A paid purchase unlocks its item and is
 /// handed to AppsflyerManager and UAManager; anything else ends in the caller's failed callback.
 /// </summary>
 public class IAPManager : MonoBehaviour, IStoreListener
@@ -62,6 +62,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
                 _builder.AddProduct(PRODUCT_PREFIX + data.Key, ProductType.NonConsumable);
             }
         }
+        _builder.AddProduct(FirstPurchasePackage.FPP_PRODUCT_ID, ProductType.NonConsumable);
         _builder.AddProduct(SUBSCRIPTION_PRODUCT, ProductType.Subscription);
 
         UnityPurchasing.Initialize(this, _builder);

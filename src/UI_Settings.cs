@@ -103,7 +103,8 @@ public class UI_Settings : MonoBehaviour
     {
         PopupMessageBase.PopupInfo resetPopup = new PopupMessageBase.PopupInfo(LocIDs.Purchase_Successful, null, LocIDs.Settings_Resetting, LocIDs.Confirm_Ok, PopupWindowContainer.PopupIDs.Loading);
         PopupWindowUI.instance.PopupOrQueue(resetPopup);
-        StartCoroutine(ResetData());
+        // Run by the GameManager: closing every screen would stop a coroutine of this panel's own.
+        GameManager.Instance.StartCoroutine(ResetData());
     }
 
     /// <summary>

@@ -21,6 +21,13 @@ public class UI_Upgrades : MonoBehaviour
 
     private AttributeType currentTab = AttributeType.Damage;
 
+    #region unity functions
+    private void Start()
+    {
+        UpdatePurchaseButton();
+    }
+    #endregion
+
     #region main functions
     public void ToggleUpgradeMenu(bool _state)
     {
@@ -65,6 +72,9 @@ public class UI_Upgrades : MonoBehaviour
 
         AudioController.Play("UI_Select");
         UpdatePurchaseButton();
+
+        // The offline rate grows with the upgrades.
+        UIManager.UI_MainMenu.SetOfflineCoinsText(GameManager.Instance.GetCurrencyForUI(GameManager.Instance.GetCoinsPerMinuteOffline()) + "/min");
     }
 
     public void UpdatePurchaseButton()

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Android bridge (AndroidJavaObject/AndroidJavaClass): a plain device that logs each call and answers the default;
-// java.util.Locale answers this machine's region and language.
+// java.util.Locale answers this machine's region and language; the ad wrapper has a native ad ready once one is asked for
+// (initNativeAd), until it is shown, unless the ad network has no fill.
 using System;
 using System.Globalization;
 
@@ -8,6 +9,7 @@ namespace UnityEngine
     public partial class AndroidJavaObject : IDisposable
     {
         readonly string m_ClassName;
+        static bool s_NativeAdReady;
 
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -33,6 +35,11 @@ namespace UnityEngine
                 if (member == "getDefault") answer = new AndroidJavaObject("java.util.Locale");
                 else if (member == "getCountry") answer = Region(culture);
                 else if (member == "getLanguage") answer = culture.Name == "" ? "en" : culture.TwoLetterISOLanguageName;
+            }
+            else if (m_ClassName == "com.easy.ad.AdUnityWrapper" && (member == "initNativeAd" || member == "showNativeAd" || member == "isNativeAdReady"))
+            {
+                if (member != "isNativeAdReady") s_NativeAdReady = member == "initNativeAd";
+                answer = s_NativeAdReady && !KATrackingAD.KATracking.StandInNoFill;
             }
             // A Java object asked for (an activity, a context) is a handle of its own, as on a device.
             else if (typeof(T) == typeof(AndroidJavaObject)) answer = new AndroidJavaObject(m_ClassName + "." + member);

@@ -1,5 +1,7 @@
 // Test helper: starts the game scene the way the host does, on a fresh prefs file, and runs frames in game time.
 using System;
+using System.Collections;
+using System.Reflection;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -18,9 +20,7 @@ public static class Scene
         }
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
         PlayerPrefs.Reload();
-        Time.timeScale = 1;
-        SceneBuilder.Build(_scene);
-        FrameLoop.RunFrame(0.02f);
+        Build(_scene);
     }
 
     /// <summary>Starts again on the same prefs file, as a second launch of the program would.</summary>
@@ -29,6 +29,26 @@ public static class Scene
         FrameLoop.Broadcast("OnApplicationQuit");
         PlayerPrefs.Save();
         PlayerPrefs.Reload();
+        Build(_scene);
+    }
+
+    /// <summary>
+    /// A game process loads its scene once, a test process again and again: what the game keeps in statics
+    /// is emptied as a new process would start it — DataManager's tables (its Awake adds to them), SaveData's
+    /// unlocked lists (its loads add to them) and the publisher SDK's redeem events (CDKeyManager never leaves them).
+    /// </summary>
+    static void Build(string _scene)
+    {
+        foreach (FieldInfo field in typeof(DataManager).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+        {
+            (field.GetValue(null) as IDictionary)?.Clear();
+        }
+        SaveData.unlockedCharacters.Clear();
+        SaveData.unlockedTorches.Clear();
+        foreach (string name in new[] { "RedeemSuccess", "RedeemFailed" })
+        {
+            typeof(APSDKPub.APPub).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
         Time.timeScale = 1;
         SceneBuilder.Build(_scene);
         FrameLoop.RunFrame(0.02f);
