@@ -11,10 +11,6 @@ public class InRunTests
     /// <summary>A run started from the menu; _chestsDue makes every obstacle kit carry a chest.</summary>
     static void StartRun(string _prefs = Scene.TutorialDone, bool _chestsDue = false)
     {
-        // The joysticks of earlier scenes stay subscribed to the static touch events
-        InputHandler.onTouchDown = null;
-        InputHandler.onTouchUp = null;
-        InputHandler.onTouchMove = null;
         Scene.Start(_prefs);
         Scene.Run("UI_Splash.ProceedToGame");
         if (_chestsDue)

@@ -35,7 +35,8 @@ public static class Scene
     /// <summary>
     /// A game process loads its scene once, a test process again and again: what the game keeps in statics
     /// is emptied as a new process would start it — DataManager's tables (its Awake adds to them), SaveData's
-    /// unlocked lists (its loads add to them) and the publisher SDK's redeem events (CDKeyManager never leaves them).
+    /// unlocked lists (its loads add to them) and the publisher SDK's redeem events (CDKeyManager never leaves them), the store connection IAPManager
+    /// keeps, and the touch events the scene's listeners joined.
     /// </summary>
     static void Build(string _scene)
     {
@@ -49,6 +50,13 @@ public static class Scene
         {
             typeof(APSDKPub.APPub).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
+        foreach (string name in new[] { "storeController", "storeExtensions" })
+        {
+            typeof(IAPManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+        InputHandler.onTouchDown = InputHandler.onTouchUp = InputHandler.onTouchPersist = InputHandler.onDoubleTap = null;
+        InputHandler.onTouchMove = null;
+        InputHandler.onTouchMoveDelta = null;
         Time.timeScale = 1;
         SceneBuilder.Build(_scene);
         FrameLoop.RunFrame(0.02f);
