@@ -13,15 +13,6 @@ public class AdsTests
 {
     const string Played = "{\"ints\":{\"ftueComplete\":1,\"upgradesFTUEComplete\":1,\"GamesPlayed\":5}}";
 
-    static string Log(Action _action)
-    {
-        TextWriter saved = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { _action(); } finally { Console.SetOut(saved); }
-        return log.ToString();
-    }
-
     static void Start(string _prefs = Scene.TutorialDone)
     {
         Scene.Start(_prefs);
@@ -261,7 +252,7 @@ public class AdsTests
     public void EventsAnalyticsAndDeathMilestonesAreLogged()
     {
         Start();
-        string log = Log(() =>
+        string log = Scene.Log(() =>
         {
             EventPush.PushEvent("JackpotClick");
             EventPush.PushEventWithLabel("Store", "VIP");
@@ -314,7 +305,7 @@ public class AdsTests
     public void AdTestSceneLoadsShowsAndReports()
     {
         Scene.Start(null, "AdTest");
-        string log = Log(() =>
+        string log = Scene.Log(() =>
         {
             Scene.Run("AdTest.OnClickInterstitial");
             Scene.Frames(0.1f);

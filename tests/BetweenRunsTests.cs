@@ -40,15 +40,6 @@ public class BetweenRunsTests
         return CurrencyManager.CurrentCoins.ToString();
     }
 
-    static string Log(Action _action)
-    {
-        TextWriter saved = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { _action(); } finally { Console.SetOut(saved); }
-        return log.ToString();
-    }
-
     [Fact]
     public void AnUpgradeTakesItsCostAndRaisesItsLevelForGoodButNotWithoutTheCoins()
     {
@@ -219,7 +210,7 @@ public class BetweenRunsTests
         Menu(Prefs());
         Scene.Run("UI_MainMenu.StartGame");
         Scene.Run("GameManager.AddScore 30");
-        Assert.Contains("Mediation->ShowInterstitial", Log(() => Scene.Run("UI_Distance.OnclickPause")));
+        Assert.Contains("Mediation->ShowInterstitial", Scene.Log(() => Scene.Run("UI_Distance.OnclickPause")));
         Assert.Contains("[Pause]", Scene.Screen());
         Assert.Equal(GameState.Paused, GameManager.currentGameState);
         Assert.Equal(0, Time.timeScale);
@@ -248,7 +239,7 @@ public class BetweenRunsTests
     {
         Menu(Prefs(",\"No_Ads\":1"));
         Scene.Run("UI_MainMenu.StartGame");
-        Assert.DoesNotContain("Mediation->ShowInterstitial", Log(() => Scene.Run("UI_Distance.OnclickPause")));
+        Assert.DoesNotContain("Mediation->ShowInterstitial", Scene.Log(() => Scene.Run("UI_Distance.OnclickPause")));
         Assert.Contains("[Pause]", Scene.Screen());
     }
 

@@ -31,15 +31,6 @@ public class InRunTests
         return EnemyManager.Instance.activeEnemies.Count(e => e.kitSpawnedIn == _kit);
     }
 
-    static string Output(Action _action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter text = new StringWriter();
-        Console.SetOut(text);
-        try { _action(); } finally { Console.SetOut(console); }
-        return text.ToString();
-    }
-
     [Fact]
     public void KitsAreLaidAlongTheRunAndRecycledByName()
     {
@@ -120,7 +111,7 @@ public class InRunTests
         ChestLogic chest = (ChestLogic)SceneBuilder.FindComponent("ChestLogic");
         Vector3 screenPoint = CameraRig.Instance.followCam.WorldToScreenPoint(chest.textLocation.position);
 
-        string log = Output(() =>
+        string log = Scene.Log(() =>
         {
             Scene.Run("ChestLogic.OnTriggerEnter BoxCollider");
             Scene.Frames(1.2f);
@@ -154,7 +145,7 @@ public class InRunTests
         }
         Assert.True(GameManager.IsSubscriptionActive);
 
-        string log = Output(() =>
+        string log = Scene.Log(() =>
         {
             Scene.Run("ChestLogic.OnTriggerEnter BoxCollider");
             Scene.Frames(0.6f);

@@ -77,6 +77,23 @@ public static class Scene
         }
     }
 
+    /// <summary>What the game prints while _action runs.</summary>
+    public static string Log(Action _action)
+    {
+        TextWriter saved = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            _action();
+        }
+        finally
+        {
+            Console.SetOut(saved);
+        }
+        return log.ToString();
+    }
+
     public static string Screen()
     {
         return SceneBuilder.Screen();
