@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -75,7 +76,7 @@ public static class Program
             case "type":
                 string[] target = rest.Split(' ', 2);
                 string[] typeAndField = target[0].Split('.');
-                object holder = SceneBuilder.FindComponent(typeAndField[0]);
+                object holder = SceneBuilder.FindComponent(typeAndField[0]) ?? throw new InvalidOperationException("no " + typeAndField[0] + " is shown");
                 object field = holder.GetType().GetField(typeAndField[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(holder);
                 string text = target.Length > 1 ? target[1] : "";
                 if (field is InputField input)
@@ -112,16 +113,32 @@ public static class Program
         Frame();
     }
 
-    /// <summary>Calls Type.Method, static or on the scene's component of that type, with at most one argument (optional ones after it keep their defaults).</summary>
+    /// <summary>The success callbacks of a purchase (those handed to IAPManager.BuyProduct and to the publisher SDK's pay) and
+    /// IAPManager's own purchase handling: only the store runs them, never a tap or a plug-in's message.</summary>
+    static readonly string[] purchaseSuccess = { "UI_Store.PurchaseIAPSuccess", "FirstPurchasePackage.PurchaseSuccess", "APPubTest.APPub_PaySuccess", "IAPManager.ProcessPurchase", "IAPManager.UnlockPurchasedItem" };
+
+    /// <summary>Calls Type.Method (or Type#N.Method, the Nth shown one), static or on the scene's shown component of that type,
+    /// with at most one argument (optional ones after it keep their defaults).</summary>
     static void Call(string _name, string _argument)
     {
         int dot = _name.LastIndexOf('.');
-        Type type = SceneBuilder.FindType(_name.Substring(0, dot));
+        Type type = SceneBuilder.FindType(_name.Substring(0, dot).Split('#')[0]);
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
             .Where(m => m.Name == _name.Substring(dot + 1) && m.GetParameters().Count(p => !p.HasDefaultValue) <= 1)
             .OrderBy(m => m.GetParameters().Length == (_argument.Length > 0 ? 1 : 0) ? 0 : 1)
             .FirstOrDefault() ?? throw new MissingMethodException(_name);
-        object target = method.IsStatic ? null : SceneBuilder.FindComponent(type.Name);
+        // Typed input stands in for a tap or a plug-in's message: neither writes the save nor runs a purchase's success.
+        if ((type == typeof(SaveData) && !Regex.IsMatch(method.Name, "^(Get|Is|Are|Has)")) || purchaseSuccess.Contains(type.Name + "." + method.Name))
+        {
+            Console.WriteLine("Refused: " + _name + " is neither a tap nor a plug-in's message; nothing called");
+            return;
+        }
+        object target = method.IsStatic ? null : SceneBuilder.FindComponent(_name.Substring(0, dot));
+        if (!method.IsStatic && target == null)
+        {
+            Console.WriteLine("No " + _name.Substring(0, dot) + " is shown; nothing called");
+            return;
+        }
         object[] arguments = method.GetParameters().Select((p, i) => i == 0 ? Convert(_argument, p) : p.DefaultValue).ToArray();
         object result = method.Invoke(target, arguments);
         if (method.ReturnType != typeof(void))
@@ -147,7 +164,7 @@ public static class Program
         }
         if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
         {
-            Component component = SceneBuilder.FindComponent(_text);
+            Component component = SceneBuilder.FindComponent(_text) ?? throw new InvalidOperationException("no " + _text + " is shown");
             return type == typeof(GameObject) ? component.gameObject : component;
         }
         if (type.FullName == "Keiwando.BigInteger.BigInteger")

@@ -413,13 +413,13 @@ public static class SceneBuilder
             .FirstOrDefault(t => t.Name == _name || t.FullName == _name) ?? throw new TypeLoadException(_name);
     }
 
-    /// <summary>The scene's component of that type: an active one first.</summary>
-    public static Component FindComponent(string _typeName)
+    /// <summary>The scene's shown component of that type (Type#N: the Nth, in screen order), or null: never a prefab or an inactive one.</summary>
+    public static Component FindComponent(string _name)
     {
-        Type type = FindType(_typeName);
-        Component[] all = FrameLoop.AllRoots.SelectMany(r => r.GetComponentsInChildren(type, true)).ToArray();
-        return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault()
-            ?? throw new InvalidOperationException("no " + _typeName + " in the scene");
+        string[] typeAndNth = _name.Split('#');
+        Type type = FindType(typeAndNth[0]);
+        return FrameLoop.AllRoots.SelectMany(r => r.GetComponentsInChildren(type, false))
+            .Skip(typeAndNth.Length > 1 ? int.Parse(typeAndNth[1]) - 1 : 0).FirstOrDefault();
     }
 
     /// <summary>The stand-in for the display: each active panel or overlay (the canvas's children) and the active texts and sliders under it.</summary>

@@ -111,7 +111,7 @@ public class AchievementTests
         Assert.Equal(AchievementState.Achieved, Get("achievement_chests_5").AchievementState);
 
         Scene.Run("UI_Splash.ProceedToGame");
-        Scene.Run("SaveData.ClearAllData");
+        SaveData.ClearAllData();
         Assert.All(AchievementManager.AchievementsIterator, a => Assert.Equal(AchievementState.Locked, a.AchievementState));
         Assert.All(AchievementManager.AchievementsIterator, a => Assert.Equal(0, a.savedAmount));
     }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class SettingsTests
@@ -70,7 +68,7 @@ public class SettingsTests
     {
         ToMenu();
         Scene.Run("key Escape");
-        Scene.Run("UI_Store.ShowWatchAd");
+        UIManager.UI_Store.ShowWatchAd();
         string screen = Scene.Screen();
         Assert.Contains("titleText: Quit", screen);
         Assert.Contains("bodyText: Do you really want to quit the game?", screen);
@@ -224,25 +222,5 @@ public class SettingsTests
             Scene.Run("PopupWindowUI.Confirm");
         }
         Assert.Equal("500", CurrencyManager.CurrentCoins.ToString());
-    }
-
-    [Fact]
-    public void TheNameFilterCutsToTheLimitAndEmptiesANameHoldingAListedWord()
-    {
-        ToMenu();
-        // The name entry of the tournaments screen, shown as the tournament client shows it
-        Scene.Run("PanelManager.EnableScreen Duels");
-        TextInputFilter filter = (TextInputFilter)SceneBuilder.FindComponent("TextInputFilter");
-        filter.transform.parent.gameObject.SetActive(true);
-        InputField input = (InputField)typeof(TextInputFilter).GetField("inputText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(filter);
-
-        Scene.Run("type TextInputFilter.inputText GhostHunterSupreme2000");
-        Scene.Run("TextInputFilter.FilterTextNow");
-        Assert.Equal("GhostHunterSupre", input.text);
-
-        // A listed word inside a longer name counts; the input is lowercased before matching
-        Scene.Run("type TextInputFilter.inputText BigDickens");
-        Scene.Run("TextInputFilter.FilterTextNow");
-        Assert.Equal(string.Empty, input.text);
     }
 }

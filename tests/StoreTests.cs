@@ -177,6 +177,12 @@ public class StoreTests
         Assert.Equal(CharacterLockState.Locked, Lock("character_knight"));
         Scene.Run("PopupWindowUI.Confirm");
 
+        // Typed input stands in for a tap: it neither writes the save nor runs a purchase's success.
+        Assert.Contains("Refused", Scene.Log(() => Scene.Run("SaveData.UnlockCharacter character_knight")));
+        Assert.Contains("Refused", Scene.Log(() => Scene.Run("FirstPurchasePackage.PurchaseSuccess x")));
+        Assert.Equal(CharacterLockState.Locked, Lock("character_knight"));
+        Assert.False(SaveData.IsFPPPurchased());
+
         Scene.Run("UI_Store.BuySubscripton");
         Assert.Contains("SubscriptionPopup: VIP membership", Scene.Screen());
         Scene.Run("PopupWindowUI.PopupCancelled");

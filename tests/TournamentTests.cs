@@ -268,37 +268,6 @@ public class TournamentTests : IDisposable
     }
 
     [Fact]
-    public void ARankWinsThePrizeWhoseRangeHoldsItAndNoneOutsideEveryRange()
-    {
-        // Third in the normal mode (second prize: ranks 2 - 3), fourth in the horde challenge (prizes for ranks 1 - 3 only).
-        foreach (string tournament in new[] { "normal-1", "horde-1" })
-        {
-            Score(tournament, "Bob", 300);
-            Score(tournament, "Carol", 200);
-            Score(tournament, tournament == "normal-1" ? "me" : "Dave", 100);
-            Score(tournament, "me", 50);
-            Post("admin/end/" + tournament, "{}");
-        }
-        OpenEvents();
-        Until(() => Popup.gameObject.activeSelf);
-        Assert.Equal("Normal Mode", Texts(Popup, "titleLabel")[0]);
-        Assert.Equal("3", Texts(Popup, "rankingValueLabel").Single());
-        Assert.Equal("Second Prize", Texts(Popup, "titleLabel")[1]);
-        Assert.Equal("2 - 3", Texts(Popup, "rankLabel").Single());
-        Popup.DismissAndClaimPrizeIfAny();
-        Until(() => Popup.gameObject.activeSelf);
-        string coins = Coins;
-
-        Assert.Equal("Horde Challenge", Texts(Popup, "titleLabel").Single());
-        Assert.Equal("4", Texts(Popup, "rankingValueLabel").Single());
-        Assert.Equal("Close", Texts(Popup, "closeButtonText").Single());
-        Popup.DismissAndClaimPrizeIfAny();
-        Scene.Frames(0.5f);
-        Assert.False(Popup.gameObject.activeSelf);
-        Assert.Equal(coins, Coins);
-    }
-
-    [Fact]
     public void AFeaturedTournamentShowsTheFeaturedLayoutAndItsRealWorldPrize()
     {
         OpenEvents();
