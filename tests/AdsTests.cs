@@ -36,8 +36,8 @@ public class AdsTests
         try
         {
             Start();
-            Assert.True(KATracking.isInterstitialAvaliable("Interstitial1"));
-            Assert.True(KATracking.isInterstitialAvaliable("Interstitial2"));
+            Assert.True(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_1"));
+            Assert.True(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_2"));
             Assert.True(AdManager.IncentivizedAdAvaialable());
             Assert.True(Mediation.IsNativeAdAvailable());
             Assert.Equal(1, splashes);
@@ -96,12 +96,12 @@ public class AdsTests
     {
         Start();
         int presented = 0, shown = 0;
-        AdManager.ShowIntersitialAd("Interstitial2", () => shown++, null, () => presented++);
+        AdManager.ShowIntersitialAd("YOUR_INTERSTITIAL_SLOT_ID_2", () => shown++, null, () => presented++);
         Assert.Equal(1, presented);
-        Assert.False(KATracking.isInterstitialAvaliable("Interstitial2"));
+        Assert.False(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_2"));
         Scene.Frames(0.1f);
         Assert.Equal(1, shown);
-        Assert.True(KATracking.isInterstitialAvaliable("Interstitial2"));
+        Assert.True(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_2"));
     }
 
     [Fact]
@@ -110,20 +110,20 @@ public class AdsTests
         Start();
         bool? finished = null;
         Mediation.ShowInterstitial(string.Empty, _finish => finished = _finish);
-        Assert.False(KATracking.isInterstitialAvaliable("Interstitial1"));
+        Assert.False(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_1"));
         Scene.Frames(0.1f);
         Assert.True(finished);
         Mediation.ShowInterstitial(string.Empty);
         Scene.Frames(0.1f);
-        Assert.True(KATracking.isInterstitialAvaliable("Interstitial1"));
+        Assert.True(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_1"));
 
         int shown = 0;
         PlayerPrefs.SetInt("HasFPP", 1);
-        AdManager.ShowIntersitialAd("Interstitial1", () => shown++);
+        AdManager.ShowIntersitialAd("YOUR_INTERSTITIAL_SLOT_ID_1", () => shown++);
         Assert.Equal(1, shown);
-        Assert.True(KATracking.isInterstitialAvaliable("Interstitial1"));
+        Assert.True(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_1"));
         PlayerPrefs.SetInt(SaveData.NO_ADS, 1);
-        AdManager.ShowIntersitialAd("Interstitial1", () => shown++);
+        AdManager.ShowIntersitialAd("YOUR_INTERSTITIAL_SLOT_ID_1", () => shown++);
         Assert.Equal(1, shown);
     }
 
@@ -224,7 +224,7 @@ public class AdsTests
 
             GameManager.previousAdWatchTime = DateTime.Now.AddSeconds(-40);
             Scene.Run("GameManager.CheckForAd");
-            Assert.False(KATracking.isInterstitialAvaliable("Interstitial2"));
+            Assert.False(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_2"));
         }
         finally
         {
@@ -245,7 +245,7 @@ public class AdsTests
 
         GameManager.previousAdWatchTime = DateTime.Now.AddSeconds(-40);
         Scene.Run("GameManager.CheckForAd");
-        Assert.True(KATracking.isInterstitialAvaliable("Interstitial2"));
+        Assert.True(KATracking.isInterstitialAvaliable("YOUR_INTERSTITIAL_SLOT_ID_2"));
     }
 
     [Fact]

@@ -176,8 +176,18 @@ public class RoundTests
         Assert.Equal(0, shown);
         GameManager.previousAdWatchTime = DateTime.Now.AddSeconds(-100);
         check();
-        KATrackingAD.KATracking.interstitialADPresent -= present;
         Assert.Equal(1, shown);
+
+        // Round after round: the slot shown is one that StartGame asked to load.
+        for (int i = 0; i < 2; i++)
+        {
+            GameManager.previousAdWatchTime = DateTime.MinValue;
+            Round(100);
+            Scene.Run("UI_EOR.CollectCoins 0");
+            Scene.Frames(1.5f);
+        }
+        KATrackingAD.KATracking.interstitialADPresent -= present;
+        Assert.Equal(3, shown);
     }
 
     [Fact]
