@@ -11,21 +11,17 @@ public class EnvKitSpawner : BaseKitSpawner
     [Header("Environment Kits")]
     [SerializeField] private EnvKitData[] envKits;
     [SerializeField] private TransitionKit[] transitionKits;
+    [SerializeField] private int kitsPerEnvironment = 10;
 
     [Header("Boss Minigame Kits")]
     [SerializeField] private EnvKitData bossMinigameKits;
 
-    [Header("Kit Placement")]
-    [SerializeField] private float kitLength = 20.0f;
-    [SerializeField] private int kitsAhead = 5;
-    [SerializeField] private float startOffset = -20.0f;
-    [SerializeField] private int kitsPerEnvironment = 10;
-
     [HideInInspector] public EnvironmentType currentEnvironmentType;
 
-    private float nextKitPosition;
     private int kitsInEnvironment = 0;
     private bool bossMinigame = false;
+
+    public EnvKitSpawner() { kitLength = 20.0f; kitsAhead = 5; startOffset = -20.0f; }
 
     private void Awake()
     {
@@ -49,14 +45,9 @@ public class EnvKitSpawner : BaseKitSpawner
         FillKitsAhead();
     }
 
-    public void EORReset()
+    public override void EORReset()
     {
-        for (int i = activeKits.Count - 1; i > -1; i--)
-        {
-            PopKit(i);
-        }
-
-        nextKitPosition = startOffset;
+        base.EORReset();
         kitsInEnvironment = 0;
         bossMinigame = false;
         currentEnvironmentType = DesignManager.Instance.startingEnvironment;
@@ -64,26 +55,10 @@ public class EnvKitSpawner : BaseKitSpawner
 
     protected override void CheckForNewKit()
     {
-        FillKitsAhead();
-
-        // Kits a whole kit length behind the player go back to their stacks
-        float playerPosition = Player.Instance.GetNodePositon().z;
-        while (activeKits.Count > 0 && activeKits[0].transform.position.z + kitLength < playerPosition - kitLength)
-        {
-            PopKit();
-        }
+        FillAndPopKits();
     }
 
-    private void FillKitsAhead()
-    {
-        float playerPosition = Player.Instance.GetNodePositon().z;
-        while (nextKitPosition < playerPosition + kitLength * kitsAhead)
-        {
-            SpawnKit(GetNextKit());
-        }
-    }
-
-    private GameObject GetNextKit()
+    protected override GameObject ChooseKit()
     {
         if (bossMinigame)
         {
@@ -133,17 +108,6 @@ public class EnvKitSpawner : BaseKitSpawner
     /// </summary>
     protected override GameObject SpawnKit(GameObject _kitToSpawn, bool _overridePosition = false)
     {
-        if (!recycleStacks.ContainsKey(_kitToSpawn.name))
-        {
-            recycleStacks.Add(_kitToSpawn.name, new RecycleStack());
-        }
-
-        GameObject kit = recycleStacks[_kitToSpawn.name].RetrieveOrCreate(_kitToSpawn, true);
-        kit.transform.SetParent(kitParent);
-        kit.transform.position = new Vector3(0, 0, nextKitPosition);
-        nextKitPosition += kitLength;
-
-        activeKits.Add(kit);
-        return kit;
+        return LayKit(_kitToSpawn);
     }
 }

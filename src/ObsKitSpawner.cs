@@ -17,13 +17,9 @@ public class ObsKitSpawner : BaseKitSpawner
     [SerializeField] private GameObject[] bossKits;
     [SerializeField] private float bossKitDistance = 15.0f;
 
-    [Header("Kit Placement")]
-    [SerializeField] private float kitLength = 30.0f;
-    [SerializeField] private int kitsAhead = 3;
-    [SerializeField] private float startOffset = 30.0f;
-
-    private float nextKitPosition;
     private float powerupTimer;
+
+    public ObsKitSpawner() { kitLength = 30.0f; kitsAhead = 3; startOffset = 30.0f; }
 
     private void Awake()
     {
@@ -36,14 +32,9 @@ public class ObsKitSpawner : BaseKitSpawner
         FillKitsAhead();
     }
 
-    public void EORReset()
+    public override void EORReset()
     {
-        for (int i = activeKits.Count - 1; i > -1; i--)
-        {
-            PopKit(i);
-        }
-
-        nextKitPosition = startOffset;
+        base.EORReset();
         powerupTimer = Random.Range(DesignManager.Instance.powerupFrequencyMin, DesignManager.Instance.powerupFrequencyMax);
     }
 
@@ -53,29 +44,13 @@ public class ObsKitSpawner : BaseKitSpawner
         DesignManager.Instance.chestTimer -= Time.deltaTime;
         powerupTimer -= Time.deltaTime;
 
-        FillKitsAhead();
-
-        float playerPosition = Player.Instance.GetNodePositon().z;
-        while (activeKits.Count > 0 && activeKits[0].transform.position.z + kitLength < playerPosition - kitLength)
-        {
-            PopKit();
-        }
-    }
-
-    private void FillKitsAhead()
-    {
-        float playerPosition = Player.Instance.GetNodePositon().z;
-        while (nextKitPosition < playerPosition + kitLength * kitsAhead)
-        {
-            GameObject kit = SpawnKit(ChooseKit());
-            SelectSpawners(kit.GetComponent<OBSKit>());
-        }
+        FillAndPopKits();
     }
 
     /// <summary>
     /// A random kit no harder than the global kit difficulty, or any kit when none is that easy.
     /// </summary>
-    private GameObject ChooseKit()
+    protected override GameObject ChooseKit()
     {
         List<GameObject> candidates = new List<GameObject>();
         for (int i = 0; i < obsKits.Length; i++)
@@ -94,11 +69,12 @@ public class ObsKitSpawner : BaseKitSpawner
         return candidates[Random.Range(0, candidates.Count)];
     }
 
-    private void SelectSpawners(OBSKit _kit)
+    protected override void SetUpKit(GameObject _kit)
     {
-        _kit.currentDifficulty = DesignManager.Instance.globalKitDifficulty;
+        OBSKit kit = _kit.GetComponent<OBSKit>();
+        kit.currentDifficulty = DesignManager.Instance.globalKitDifficulty;
 
-        EnemySpawner[] spawners = _kit.spawners;
+        EnemySpawner[] spawners = kit.spawners;
         if (spawners.Length == 0)
             return;
 
@@ -154,26 +130,7 @@ public class ObsKitSpawner : BaseKitSpawner
     /// </summary>
     protected override GameObject SpawnKit(GameObject _kitToSpawn, bool _overridePosition = false)
     {
-        if (!recycleStacks.ContainsKey(_kitToSpawn.name))
-        {
-            recycleStacks.Add(_kitToSpawn.name, new RecycleStack());
-        }
-
-        GameObject kit = recycleStacks[_kitToSpawn.name].RetrieveOrCreate(_kitToSpawn, true);
-        kit.transform.SetParent(kitParent);
-
-        if (_overridePosition)
-        {
-            kit.transform.position = new Vector3(0, 0, Player.Instance.GetNodePositon().z + bossKitDistance);
-        }
-        else
-        {
-            kit.transform.position = new Vector3(0, 0, nextKitPosition);
-            nextKitPosition += kitLength;
-        }
-
-        activeKits.Add(kit);
-        return kit;
+        return LayKit(_kitToSpawn, _overridePosition ? Player.Instance.GetNodePositon().z + bossKitDistance : null);
     }
 
     /// <summary>
