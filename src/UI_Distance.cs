@@ -80,6 +80,8 @@ public class UI_Distance : MonoBehaviour
 
     public void BeginGame(MinigameType _type)
     {
+        // Every run shows the bar, which the pause's return to the menu and the store hide.
+        PanelManager.Instance.EnableScreen(PanelID.Distance);
         bossMarkers[0].SetActive(true);
         for (int i = 0; i < distanceHierachies.Length; i++)
         {

@@ -232,6 +232,10 @@ public class BetweenRunsTests
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(30, SaveData.GetHighscore());
         Assert.Contains("highscoreText: 30m", Scene.Screen());
+
+        // The next run shows the distance bar, which holds the pause button, again.
+        Scene.Run("UI_MainMenu.StartGame");
+        Assert.Contains("[Distance]", Scene.Screen());
     }
 
     [Fact]
