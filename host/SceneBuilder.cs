@@ -145,11 +145,26 @@ public static class SceneBuilder
         {
             button.gameObject.AddComponent<Animator>();
         }
+        // The first-run steps carry the NEXT/PLAY button (UI_FTUE.NextPanel), whose label the tutorial sets on the last one; the
+        // upgrades step has an OK button of its own that only closes the screen (PanelManager.DisableScreen FTUE), and the
+        // no-power step one that finishes it (UI_FTUE.FinishNoPowerFTUE).
         UI_FTUE ftue = panels[(int)PanelID.FTUE].AddComponent<UI_FTUE>();
-        Set(ftue, "ftueData", new[] { "Tap and hold to shine your torch", "Stun the ghosts before they reach you", "Run as far as you can" }
-            .Select(step => FtuePanel(panels[(int)PanelID.FTUE], step)).ToArray());
-        Set(ftue, "upgradesFTUE", FtuePanel(panels[(int)PanelID.FTUE], "Spend your coins on upgrades"));
-        Set(ftue, "noPowerFTUE", FtuePanel(panels[(int)PanelID.FTUE], "Your torch is running out: keep it off to recharge"));
+        FTUEPanelData[] firstRun = new[] { "Tap and hold to shine your torch", "Stun the ghosts before they reach you", "Run as far as you can" }
+            .Select(step => FtuePanel(panels[(int)PanelID.FTUE], step)).ToArray();
+        Text next = null;
+        foreach (FTUEPanelData step in firstRun)
+        {
+            next = Child("nextButton", step.panel).AddComponent<Text>();
+            next.text = step == firstRun.Last() ? "PLAY" : "NEXT";
+        }
+        Replace(ftue, "buttonText", next);
+        Set(ftue, "ftueData", firstRun);
+        foreach (string[] step in new[] { new[] { "upgradesFTUE", "Spend your coins on upgrades" }, new[] { "noPowerFTUE", "Your torch is running out: keep it off to recharge" } })
+        {
+            FTUEPanelData panel = FtuePanel(panels[(int)PanelID.FTUE], step[1]);
+            Child("okButton", panel.panel).AddComponent<Text>().text = "OK";
+            Set(ftue, step[0], panel);
+        }
         UI_HUD hud = panels[(int)PanelID.HUD].AddComponent<UI_HUD>();
         Set(hud, "scorePopup", Prefab<ScorePopup>("ScorePopup").gameObject);
         Set(hud, "criticalPopup", Prefab<ScorePopup>("CriticalPopup").gameObject);

@@ -276,7 +276,16 @@ public class BetweenRunsTests
         Assert.False(SaveData.ISUpgradesFTUEComplete());
 
         Round(100);
-        Assert.Contains("Step: Spend your coins on upgrades", Scene.Screen());
+        string screen = Scene.Screen();
+        Assert.Contains("Step: Spend your coins on upgrades", screen);
         Assert.True(SaveData.ISUpgradesFTUEComplete());
+
+        // Its own button closes it, back to the menu; the first-run tutorial's NEXT/PLAY isn't shown with it.
+        Assert.Contains("okButton: OK", screen);
+        Assert.DoesNotContain("nextButton", screen);
+        Scene.Run("PanelManager.DisableScreen FTUE");
+        Assert.Equal(GameState.Menu, GameManager.currentGameState);
+        Scene.Run("UI_MainMenu.StartGame");
+        Assert.DoesNotContain("[FTUE]", Scene.Screen());
     }
 }
