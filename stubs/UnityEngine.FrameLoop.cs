@@ -18,10 +18,14 @@ namespace UnityEngine
             }
         }
 
+        static bool started;
+
         public static void RunFrame(float dt)
         {
             Input.NewFrame();
             Time.Advance(dt);
+            // As the game starts, Unity calls OnApplicationPause(false) on each behaviour after its Awake.
+            if (!started) { started = true; Broadcast("OnApplicationPause", false); }
             RunStarts();
             RunPhase("FixedUpdate");
             RunPhase("Update");
@@ -77,6 +81,7 @@ namespace UnityEngine
             Resources.ClearCache();
             Application.QuitRequested = false;
             Errors.Clear();
+            started = false;
         }
 
         // Exceptions thrown by game callbacks: Unity logs them and goes on; tests can read them here.

@@ -86,10 +86,8 @@ public class BetweenRunsTests
     [Fact]
     public void BackAfterTenMinutesTheOfflineScreenOffersTenMinutesOfCoinsAndCollectingPaysThem()
     {
-        Menu(Prefs("", "\"PlayerUpgrades\":\"10,10,10,10\",\"BigIntCoins\":\"5\""));
-        Scene.Run("app pause");
-        PlayerPrefs.SetString(SaveData.LAST_PLAYED_TIME, Ago(TimeSpan.FromMinutes(10)));
-        Scene.Run("app resume");
+        // Launched ten minutes after the last play: Unity's OnApplicationPause(false) at start.
+        Menu(Prefs("", "\"PlayerUpgrades\":\"10,10,10,10\",\"BigIntCoins\":\"5\",\"LastPlayedTime\":\"" + Ago(TimeSpan.FromMinutes(10)) + "\""));
         string screen = Scene.Screen();
         Assert.Contains("[OfflineCoins]", screen);
         Assert.Contains("youEarnedText: 170", screen);
@@ -104,7 +102,6 @@ public class BetweenRunsTests
     public void OfflineCoinsSkipTheFirstPlayAndAShortBreakAndStopAtTwelveHours()
     {
         Menu("{\"ints\":{\"ftueComplete\":1,\"upgradesFTUEComplete\":1},\"strings\":{\"PlayerUpgrades\":\"10,10,10,10\",\"LastPlayedTime\":\"" + Ago(TimeSpan.FromDays(3)) + "\"}}");
-        Scene.Run("app resume");
         Assert.DoesNotContain("[OfflineCoins]", Scene.Screen());
 
         Scene.Run("app resume");
