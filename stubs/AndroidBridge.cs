@@ -17,11 +17,9 @@ namespace UnityEngine
             Debug.Log("AndroidJava: new " + className);
         }
 
-        public void Call(string methodName, params object[] args) => Answer<object>(methodName, args);
         public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
         public void CallStatic(string methodName, params object[] args) => Answer<object>(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
-        public T Get<T>(string fieldName) => Answer<T>(fieldName, null);
         public T GetStatic<T>(string fieldName) => Answer<T>(fieldName, null);
         public void Dispose() { }
 

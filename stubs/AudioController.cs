@@ -29,11 +29,6 @@ public static class AudioController
         return playing.Contains(_audioID);
     }
 
-    public static bool IsPaused(string _audioID)
-    {
-        return paused.Contains(_audioID);
-    }
-
     public static void PauseAll(float _fadeOutTime)
     {
         paused.UnionWith(playing);
@@ -59,12 +54,6 @@ public static class AudioController
         categoryVolumes[_category] = _volume;
     }
 
-    public static float GetCategoryVolume(string _category)
-    {
-        float volume;
-        return categoryVolumes.TryGetValue(_category, out volume) ? volume : 1f;
-    }
-
     public static void MuteSound(bool _mute)
     {
         soundMuted = _mute;
@@ -73,14 +62,5 @@ public static class AudioController
     public static bool IsSoundMuted()
     {
         return soundMuted;
-    }
-
-    // What the listener would hear of a sound: nothing when stopped, paused or muted.
-    public static float GetVolume(string _audioID)
-    {
-        if (!playing.Contains(_audioID) || paused.Contains(_audioID) || soundMuted)
-            return 0f;
-        int separator = _audioID.IndexOf('_');
-        return globalVolume * GetCategoryVolume(separator < 0 ? _audioID : _audioID.Substring(0, separator));
     }
 }

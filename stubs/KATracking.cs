@@ -133,11 +133,6 @@ namespace KATrackingAD
         {
             bannersShown.Remove(_slotID);
         }
-
-        public static bool StandInIsBannerShown(string _slotID)
-        {
-            return bannersShown.Contains(_slotID);
-        }
         #endregion
 
         #region Reward video

@@ -13,11 +13,6 @@ namespace UnityEngine.Analytics
 
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName)
-        {
-            return CustomEvent(customEventName, null);
-        }
-
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             if (string.IsNullOrEmpty(customEventName))

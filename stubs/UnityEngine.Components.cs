@@ -50,37 +50,18 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         Material m_Material;
-        public bool enabled { get; set; } = true;
         // As in Unity, reading material gives this renderer its own one.
         public Material material { get => m_Material ??= new Material(); set => m_Material = value; }
-        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
     }
-    public partial class MeshRenderer : Renderer { }
     public partial class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
     #endregion
 
     #region Camera, light, settings
     public partial class Camera : Behaviour
     {
-        // The enabled camera tagged MainCamera, else the first enabled one.
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (GameObject go in Engine.Objects)
-                {
-                    if (!go.activeInHierarchy || !(go.GetComponent(typeof(Camera)) is Camera c) || !c.enabled) continue;
-                    if (go.CompareTag("MainCamera")) return c;
-                    first ??= c;
-                }
-                return first;
-            }
-        }
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
@@ -96,15 +77,8 @@ namespace UnityEngine
         }
     }
 
-    public partial class Light : Behaviour
-    {
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-    }
-
     public static partial class RenderSettings
     {
-        public static bool fog { get; set; }
         public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f);
     }
     #endregion
@@ -114,7 +88,6 @@ namespace UnityEngine
     {
         readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
         readonly HashSet<int> m_Triggers = new HashSet<int>();
-        public float speed { get; set; } = 1f;
         // What the game last asked for, for a reader of the stand-in's state.
         public string CurrentStateName { get; private set; } = "";
         public string LastTrigger { get; private set; } = "";
@@ -127,17 +100,9 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { LastTrigger = name; m_Triggers.Add(StringToHash(name)); }
-        public void ResetTrigger(string name) => m_Triggers.Remove(StringToHash(name));
-        public bool IsTriggerSet(string name) => m_Triggers.Contains(StringToHash(name));
         public void SetBool(string name, bool value) => m_Parameters[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_Parameters[id] = value;
         public bool GetBool(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) && v is bool b && b;
-        public void SetInteger(string name, int value) => m_Parameters[StringToHash(name)] = value;
-        public int GetInteger(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => m_Parameters[StringToHash(name)] = value;
-        public float GetFloat(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f;
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime) => CurrentStateName = stateName;
     }
 
@@ -145,8 +110,6 @@ namespace UnityEngine
     public partial struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
     // A curve through its keys (cubic Hermite, as Unity evaluates), clamped at the ends.
@@ -155,8 +118,6 @@ namespace UnityEngine
     {
         public Keyframe[] m_Keys = Array.Empty<Keyframe>();
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { m_Keys = keys ?? Array.Empty<Keyframe>(); }
-        public Keyframe[] keys { get => m_Keys; set => m_Keys = value ?? Array.Empty<Keyframe>(); }
         public float Evaluate(float time)
         {
             if (m_Keys.Length == 0) return 0;
@@ -172,11 +133,6 @@ namespace UnityEngine
             }
             return m_Keys[m_Keys.Length - 1].value;
         }
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float s = timeEnd == timeStart ? 0 : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, s), new Keyframe(timeEnd, valueEnd, s, 0));
-        }
     }
     #endregion
 
@@ -187,25 +143,13 @@ namespace UnityEngine
         float m_StartTime;
         float m_Duration = 5f;
         bool m_Loop = true;
-        public MainModule main => new MainModule(this);
         public bool isPlaying => m_Playing && !m_Paused && (m_Loop || Time.time - m_StartTime < m_Duration);
         public bool isStopped => !m_Playing || (!m_Loop && Time.time - m_StartTime >= m_Duration);
-        public bool isPaused => m_Paused;
 
         public void Play() => Play(true);
         public void Play(bool withChildren) { m_Playing = true; m_Paused = false; m_StartTime = Time.time; ForChildren(withChildren, p => p.Play(false)); }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) { m_Playing = m_Paused = false; ForChildren(withChildren, p => p.Stop(false)); }
-        public void Pause(bool withChildren = true) { m_Paused = true; ForChildren(withChildren, p => p.Pause(false)); }
-        public void Clear(bool withChildren = true) { }
-
-        public struct MainModule
-        {
-            readonly ParticleSystem m_System;
-            internal MainModule(ParticleSystem system) { m_System = system; }
-            public float duration { get => m_System.m_Duration; set => m_System.m_Duration = value; }
-            public bool loop { get => m_System.m_Loop; set => m_System.m_Loop = value; }
-        }
 
         void ForChildren(bool withChildren, Action<ParticleSystem> action)
         {
@@ -219,14 +163,9 @@ namespace UnityEngine
     #region Physics
     public partial class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
     }
-    public partial class BoxCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-    }
+    public partial class BoxCollider : Collider { }
     #endregion
 
     #region Editor-only drawing

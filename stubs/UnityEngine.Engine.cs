@@ -232,18 +232,6 @@ namespace UnityEngine
             mb.m_Destroyed = true;
             Behaviours.Remove(mb);
         }
-
-        internal static int RootIndex(Transform t)
-        {
-            int i = 0;
-            foreach (GameObject go in Objects)
-            {
-                if (go.m_Transform.m_Parent != null) continue;
-                if (ReferenceEquals(go.m_Transform, t)) return i;
-                i++;
-            }
-            return -1;
-        }
         #endregion
 
         #region Coroutines and Invoke

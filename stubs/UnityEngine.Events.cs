@@ -13,14 +13,12 @@ namespace UnityEngine.Events
         [NonSerialized] internal readonly List<Delegate> m_Listeners = new List<Delegate>();
         public void RemoveAllListeners() => m_Listeners.Clear();
         protected void Add(Delegate d) { if (d != null) m_Listeners.Add(d); }
-        protected void Remove(Delegate d) => m_Listeners.Remove(d);
     }
 
     [Serializable]
     public partial class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (Delegate d in m_Listeners.ToArray()) ((UnityAction)d)(); }
     }
 
@@ -28,7 +26,6 @@ namespace UnityEngine.Events
     public partial class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (Delegate d in m_Listeners.ToArray()) ((UnityAction<T0>)d)(arg0); }
     }
 }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 
 namespace UnityEngine
 {
@@ -85,14 +84,12 @@ namespace UnityEngine
 
     public static partial class Time
     {
-        static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static float s_TimeScale = 1f;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = Math.Max(0, value); }
 
         internal static void Advance(float dt)
@@ -113,38 +110,10 @@ namespace UnityEngine
         internal readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-    public partial class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_End = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_End < 0) m_End = Time.unscaledTime + waitTime;
-                if (Time.unscaledTime < m_End) return true;
-                m_End = -1;
-                return false;
-            }
-        }
-    }
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
     public abstract partial class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-    }
-    public sealed partial class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 
     public sealed partial class Coroutine : YieldInstruction

@@ -13,12 +13,7 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         // Every object carries a RectTransform, so UI and 3D lookups of either kind find one.
         internal GameObject(string name, bool active)
         {
@@ -50,8 +45,6 @@ namespace UnityEngine
             Engine.ActiveChanged(this, was);
         }
 
-        public bool CompareTag(string tagName) => tag == tagName;
-
         #region Components
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type componentType)
@@ -74,11 +67,9 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponents<T>() => Collect<T>(false, true, false).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var found = Collect(type, false, includeInactive, true);

@@ -73,14 +73,9 @@ namespace UnityEngine
         public static int touchCount => s_Touches.Count;
         public static Touch GetTouch(int index) => s_Touches[index];
 
-        // The mouse follows the first touch (Unity's simulateMouseWithTouches).
-        public static Vector3 mousePosition => s_Touches.Count > 0 ? (Vector3)s_Touches[0].position : Vector3.zero;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Touches.Count > 0 && s_Touches[0].phase == TouchPhase.Began;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_Touches.Count > 0 && (s_Touches[0].phase == TouchPhase.Ended || s_Touches[0].phase == TouchPhase.Canceled);
-        public static bool GetMouseButton(int button) => button == 0 && s_Touches.Count > 0;
 
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         volatile bool m_IsDone;
         public bool isDone => m_IsDone;
-        public float progress => m_IsDone ? 1f : 0f;
         internal void MarkDone() => m_IsDone = true;
     }
 }
@@ -41,7 +40,6 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
-        public bool isDone => m_Operation != null && m_Operation.isDone;
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
 
@@ -112,7 +110,6 @@ namespace UnityEngine.Networking
     public partial class DownloadHandler
     {
         byte[] m_Data = Array.Empty<byte>();
-        public byte[] data => m_Data;
         public string text => Encoding.UTF8.GetString(m_Data);
         internal virtual void Receive(byte[] body) => m_Data = body;
     }

@@ -31,13 +31,9 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null);
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, (position, rotation));
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
         #endregion
 
         #region Destroy
@@ -57,8 +53,6 @@ namespace UnityEngine
 {
     public partial class UnityException : System.Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, System.Exception innerException) : base(message, innerException) { }
     }
 }

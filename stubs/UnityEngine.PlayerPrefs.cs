@@ -58,7 +58,6 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
         public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-        public static void DeleteKey(string key) => Remove(key);
         public static void DeleteAll() { Data.ints.Clear(); Data.floats.Clear(); Data.strings.Clear(); }
 
         static void Remove(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }

@@ -15,16 +15,14 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed partial class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed partial class ContextMenu : Attribute { public ContextMenu(string itemName) { } public ContextMenu(string itemName, bool isValidateFunction) { } }
+    public sealed partial class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed partial class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } public int order { get; set; } }
+    public sealed partial class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed partial class RequireComponent : Attribute
     {
         internal readonly Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     public interface ISerializationCallbackReceiver

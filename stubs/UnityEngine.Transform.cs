@@ -54,7 +54,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.RootIndex(this);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -89,24 +88,12 @@ namespace UnityEngine
             Vector3 local = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
             else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
         #endregion
@@ -119,9 +106,7 @@ namespace UnityEngine
 
         public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
         public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
-        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 anchoredPosition { get => m_LocalPosition; set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         // The size the anchors stretch over: the parent's rect, or the screen for a root.
         Vector2 ParentSize => m_Parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
         public Rect rect

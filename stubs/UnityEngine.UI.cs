@@ -8,9 +8,7 @@ namespace UnityEngine.UI
     public abstract partial class Graphic : UIBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
         public virtual void SetNativeSize() { }
     }
@@ -20,21 +18,16 @@ namespace UnityEngine.UI
     public partial class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
-        [SerializeField] int m_FontSize = 14;
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
     }
 
     public partial class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        [SerializeField] Type m_Type;
         [SerializeField] float m_FillAmount = 1f;
         [SerializeField] Sprite m_Sprite;
         [NonSerialized] Sprite m_OverrideSprite;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; set => m_OverrideSprite = value; }
-        public Type type { get => m_Type; set => m_Type = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
         public override void SetNativeSize()
         {
@@ -56,7 +49,6 @@ namespace UnityEngine.UI
         public Image image => GetComponent<Image>();
         // The Animator an Animation transition drives; one is added when the object has none.
         public Animator animator => GetComponent<Animator>() ?? gameObject.AddComponent<Animator>();
-        public virtual bool IsInteractable() => m_Interactable;
     }
 
     public partial class Button : Selectable
@@ -64,8 +56,6 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-        // A tap on the button: runs onClick when the button is active and interactable, as Unity does.
-        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
     }
 
     public partial class Slider : Selectable
@@ -73,9 +63,6 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public virtual float value { get => m_Value; set => Set(value); }
         void Set(float input)
         {
@@ -89,15 +76,11 @@ namespace UnityEngine.UI
     public partial class InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         [SerializeField] int m_CharacterLimit;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
-        // Setting the text clips it to characterLimit and tells onValueChanged, as Unity does.
+        // Setting the text clips it to the character limit and tells onValueChanged, as Unity does.
         public string text
         {
             get => m_Text;
@@ -112,11 +95,5 @@ namespace UnityEngine.UI
         }
     }
 
-    public partial class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        [SerializeField] FitMode m_HorizontalFit, m_VerticalFit;
-        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
-        public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
-    }
+    public partial class ContentSizeFitter : UIBehaviour { }
 }

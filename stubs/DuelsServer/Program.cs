@@ -24,7 +24,7 @@ namespace DuelsServer
             DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull
         };
 
-        // dotnet run --project stubs/DuelsServer -- --port N   (or DUELS_PORT; --tournaments FILE to seed from another file)
+        // dotnet run --project stubs/DuelsServer -- --port N   (or DUELS_PORT)
         public static int Main(string[] _args)
         {
             string port = Environment.GetEnvironmentVariable("DUELS_PORT") ?? "8787";
@@ -32,7 +32,6 @@ namespace DuelsServer
             for (int i = 0; i + 1 < _args.Length; i++)
             {
                 if (_args[i] == "--port") port = _args[i + 1];
-                if (_args[i] == "--tournaments") seedFile = _args[i + 1];
             }
 
             TournamentSeed seed = JsonSerializer.Deserialize<TournamentSeed>(File.ReadAllText(seedFile), json);
