@@ -327,7 +327,6 @@ public class DuelsManager : MonoBehaviour
         ShowView(tournamentListHierarchy);
         listErrorHierarchy.SetActive(false);
         recentTournamentPopup.gameObject.SetActive(false);
-        ClearChildren(tournamentListParent);
 
         if (string.IsNullOrEmpty(ServerUrl))
         {
@@ -338,6 +337,8 @@ public class DuelsManager : MonoBehaviour
 
         UnityWebRequest request = CreateRequest("/tournaments?playerId=" + PlayerId, null);
         yield return request.SendWebRequest();
+        // Cleared when the answer comes, so loads that overlap don't both add their rows.
+        ClearChildren(tournamentListParent);
         if (!Succeeded(request, "tournament list"))
         {
             listErrorHierarchy.SetActive(true);

@@ -131,6 +131,20 @@ public class TournamentTests : IDisposable
         Assert.True(SceneBuilder.panels[(int)PanelID.MainMenu].transform.Find("eventsButton").gameObject.activeSelf);
         Assert.Equal(new[] { "NORMAL MODE", "BOSS BATTLE", "HORDE CHALLENGE" }, Rows().Select(row => row.tournament.title));
         Assert.Equal(new[] { "Normal Mode", "Boss Battle", "Horde Challenge" }, Texts(Panel.transform, "titleLabel"));
+
+        // Two loads that overlap list the rows once.
+        TournamentListItem first = Rows()[0];
+        Scene.Run("DuelsManager.ShowTournamentList");
+        Scene.Run("DuelsManager.ShowTournamentList");
+        Until(() => !first);
+        Thread.Sleep(300);
+        Scene.Frames(0.1f);
+        Assert.Equal(3, Rows().Length);
+
+        // Typed input reaches the Nth shown row, and nothing that isn't shown (the chest prefab, say).
+        Scene.Run("TournamentListItem#2.TournamentSelected");
+        Assert.Equal("Boss Battle", Texts(Details, "titleLabel")[0]);
+        Assert.Contains("No ChestLogic is shown; nothing called", Scene.Log(() => Scene.Run("ChestLogic.OnTriggerEnter BoxCollider")));
     }
 
     [Fact]
