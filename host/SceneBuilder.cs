@@ -216,6 +216,29 @@ public static class SceneBuilder
         panels[(int)PanelID.Upgrades].AddComponent<UI_Upgrades>();
         panels[(int)PanelID.Settings].AddComponent<UI_Settings>();
         Add<UI_Exchange>("Exchange", panels[(int)PanelID.Settings]);
+        BuildBackButtons();
+    }
+
+    /// <summary>The back and close buttons of the screens the menu leaves the back key to, each with AndroidBack and the
+    /// click of its button. Added after the menu, so in the frame of a press the menu still sees the screen shown.</summary>
+    static void BuildBackButtons()
+    {
+        DuelsManager duels = panels[(int)PanelID.Duels].GetComponent<DuelsManager>();
+        BackButton(panels[(int)PanelID.Settings], () => PanelManager.Instance.DisableScreen(PanelID.Settings));
+        BackButton(duels.transform.Find("tournamentListHierarchy").gameObject, duels.CloseTournaments);
+        BackButton(duels.transform.Find("tournamentDetails").gameObject, duels.ShowTournamentList);
+        BackButton(duels.transform.Find("leaderboardHierarchy").gameObject, duels.ShowTournamentList);
+        BackButton(panels[(int)PanelID.Popups].transform.Find("YesNoPopup").gameObject, () => PopupWindowUI.instance.PopupCancelled());
+        BackButton(panels[(int)PanelID.Popups].transform.Find("DefaultPopup").gameObject, () => PopupWindowUI.instance.Confirm());
+        UI_OfflineCoins offlineCoins = panels[(int)PanelID.OfflineCoins].GetComponent<UI_OfflineCoins>();
+        BackButton(offlineCoins.gameObject, () => offlineCoins.CollectCoins(0));
+    }
+
+    static void BackButton(GameObject _screen, UnityEngine.Events.UnityAction _click)
+    {
+        Button button = Add<Button>("backButton", _screen);
+        Replace(button.gameObject.AddComponent<AndroidBack>(), "backButton", button);
+        button.onClick.AddListener(_click);
     }
 
     /// <summary>The popup windows, one a PopupIDs, inactive under the popups panel.</summary>

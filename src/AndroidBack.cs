@@ -17,9 +17,13 @@ public class AndroidBack : MonoBehaviour
 
     [SerializeField] private Button backButton;
 
+    private int shownFrame;
+
     private void OnEnable()
     {
         activeButtons.Add(this);
+        // The press that showed this button is not one for it
+        shownFrame = Time.frameCount;
     }
 
     private void OnDisable()
@@ -29,7 +33,7 @@ public class AndroidBack : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape) && activeButtons[activeButtons.Count - 1] == this)
+        if (Input.GetKeyDown(KeyCode.Escape) && Time.frameCount != shownFrame && activeButtons[activeButtons.Count - 1] == this)
         {
             backButton.onClick.Invoke();
         }

@@ -84,6 +84,20 @@ public class SettingsTests
 
         Scene.Run("PopupWindowUI.Hide");
         Assert.DoesNotContain("[Popups]", Scene.Screen());
+
+        // The screens the menu leaves the key to close one layer a press: the settings, then the quit prompt, every time.
+        Scene.Run("PanelManager.EnableScreen Settings");
+        Scene.Run("key Escape");
+        Assert.DoesNotContain("[Settings]", Scene.Screen());
+        Assert.DoesNotContain("[Popups]", Scene.Screen());
+        for (int i = 0; i < 2; i++)
+        {
+            Scene.Run("key Escape");
+            Assert.Contains("titleText: Quit", Scene.Screen());
+            Scene.Run("key Escape");
+            Assert.DoesNotContain("[Popups]", Scene.Screen());
+        }
+        Assert.False(Application.QuitRequested);
     }
 
     static bool Window(string _id)

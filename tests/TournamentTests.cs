@@ -144,6 +144,12 @@ public class TournamentTests : IDisposable
         // Typed input reaches the Nth shown row, and nothing that isn't shown (the chest prefab, say).
         Scene.Run("TournamentListItem#2.TournamentSelected");
         Assert.Equal("Boss Battle", Texts(Details, "titleLabel")[0]);
+        // The back key: the details back to the list, the list back to the menu.
+        Scene.Run("key Escape");
+        Until(() => Rows().Length == 3 && !Details.gameObject.activeSelf);
+        Scene.Run("key Escape");
+        Assert.False(Panel.activeSelf);
+        Assert.Contains("[MainMenu]", Scene.Screen());
         Assert.Contains("No ChestLogic is shown; nothing called", Scene.Log(() => Scene.Run("ChestLogic.OnTriggerEnter BoxCollider")));
     }
 
