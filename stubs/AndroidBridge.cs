@@ -29,7 +29,8 @@ namespace UnityEngine
             object answer = null;
             if (m_ClassName == "java.util.Locale")
             {
-                CultureInfo culture = CultureInfo.CurrentCulture;
+                // The machine's locale as the process started: the UI culture, which the host leaves as it was.
+                CultureInfo culture = CultureInfo.CurrentUICulture;
                 if (member == "getDefault") answer = new AndroidJavaObject("java.util.Locale");
                 else if (member == "getCountry") answer = Region(culture);
                 else if (member == "getLanguage") answer = culture.Name == "" ? "en" : culture.TwoLetterISOLanguageName;

@@ -291,14 +291,16 @@ public class AdsTests
     public void RegionComesFromTheDevicesLocale()
     {
         Scene.Start();
-        CultureInfo saved = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        CultureInfo saved = CultureInfo.CurrentUICulture, savedFormat = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentUICulture = new CultureInfo("en-GB");
+        // As the host sets it: the region is still the machine's.
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         try
         {
             Assert.Equal(RegionDetect.Regions.GB, RegionDetect.GetRegion());
             Assert.Equal("GB", PlayerPrefs.GetString("Region"));
         }
-        finally { CultureInfo.CurrentCulture = saved; }
+        finally { CultureInfo.CurrentUICulture = saved; CultureInfo.CurrentCulture = savedFormat; }
     }
 
     [Fact]
