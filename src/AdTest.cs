@@ -21,10 +21,15 @@ public class AdTest : MonoBehaviour
             }
         });
         EventPush.InitTD("MediationConfiguration");
-        // Subscribed in Start but never removed, so the handlers stay attached after this object
-        // is destroyed.
+        // Subscribed in Start and removed when this object is destroyed.
         Mediation.onInterstitialLoaded += OnInterstitialLoaded;
         Mediation.onInterstitialLoadFailed += OnInterstitialLoadFailed;
+    }
+
+    void OnDestroy()
+    {
+        Mediation.onInterstitialLoaded -= OnInterstitialLoaded;
+        Mediation.onInterstitialLoadFailed -= OnInterstitialLoadFailed;
     }
 
     // Update is called once per frame

@@ -357,9 +357,6 @@ public class Mediation : MonoBehaviour
         KATrackingAD.KATracking.bannerPresentScreenDismissed += bannerPresentScreenDismissed;
     }
 
-    /// <summary>
-    /// Banner handlers are not removed here, so each enable adds another banner subscription.
-    /// </summary>
     void RemoveDelegates()
     {
         KATrackingAD.KATracking.interstitialADLoadSuccess -= interstitialLoadSuccess;
@@ -375,6 +372,10 @@ public class Mediation : MonoBehaviour
         KATrackingAD.KATracking.rewardVideoADPresentFail -= rewardVideoADPresentFail;
         KATrackingAD.KATracking.rewardVideoADPresentSkip -= rewardVideoADPresentSkip;
         KATrackingAD.KATracking.rewardVideoADPresentSuccess -= rewardVideoADPresentSuccess;
+        KATrackingAD.KATracking.bannerPresentScreen -= bannerBeClicked;
+        KATrackingAD.KATracking.bannerLoadFailed -= bannerLoadFailed;
+        KATrackingAD.KATracking.bannerLoadComplete -= bannerLoadComplete;
+        KATrackingAD.KATracking.bannerPresentScreenDismissed -= bannerPresentScreenDismissed;
     }
 
     void interstitialLoadSuccess(string slotID)
@@ -418,9 +419,7 @@ public class Mediation : MonoBehaviour
         {
             onInterstitialCompleteEvent(false);
         }
-        // Receives a copy of the event value, so the stored subscribers are not removed by this
-        // call.
-        clear_event(onInterstitialCompleteEvent);
+        clear_event(ref onInterstitialCompleteEvent);
     }
 
     /// <summary>
@@ -434,7 +433,7 @@ public class Mediation : MonoBehaviour
         {
             onInterstitialCompleteEvent(true);
         }
-        clear_event(onInterstitialCompleteEvent);
+        clear_event(ref onInterstitialCompleteEvent);
     }
 
     void splashADClick(string slotID)
@@ -444,8 +443,7 @@ public class Mediation : MonoBehaviour
         if(onSplashAdClicked!=null)
         {
             onSplashAdClicked();
-            // The result of RemoveAll is discarded, so the field keeps its subscribers.
-            Delegate.RemoveAll(onSplashAdClicked, onSplashAdClicked);
+            onSplashAdClicked = (Action)Delegate.RemoveAll(onSplashAdClicked, onSplashAdClicked);
         }
     }
 
@@ -487,7 +485,7 @@ public class Mediation : MonoBehaviour
         {
             onCompleteEvent(true);
         }
-        clear_event(onCompleteEvent);
+        clear_event(ref onCompleteEvent);
     }
 
     void rewardVideoADPresentFail(string reason)
@@ -498,7 +496,7 @@ public class Mediation : MonoBehaviour
         {
             onCompleteEvent(false);
         }
-        clear_event(onCompleteEvent);
+        clear_event(ref onCompleteEvent);
     }
 
     void rewardVideoADPresentSkip()
@@ -509,7 +507,7 @@ public class Mediation : MonoBehaviour
         {
             onCompleteEvent(false);
         }
-        clear_event(onCompleteEvent);
+        clear_event(ref onCompleteEvent);
     }
 
     void rewardVideoADPresentSuccess()
@@ -572,9 +570,9 @@ public class Mediation : MonoBehaviour
     }
 
     /// <summary>
-    /// Logs each subscriber's method name; removal affects only the local copy.
+    /// Logs each subscriber's method name and removes it from the event.
     /// </summary>
-    static void clear_event(RewardVideoComplete clearEvent)
+    static void clear_event(ref RewardVideoComplete clearEvent)
     {
         if (clearEvent != null)
         {

@@ -133,6 +133,7 @@ public class NativeAdContainer : MonoBehaviour
             Texture2D myTexture = DownloadHandlerTexture.GetContent(www);
             icon.sprite = Sprite.Create(myTexture, new Rect(0, 0, myTexture.width, myTexture.height), new Vector2(0, 0));
         }
+        www.Dispose();
 
         // App ads pass an empty image URL, so only the icon is downloaded.
         if (imageUrl == string.Empty)
@@ -157,6 +158,7 @@ public class NativeAdContainer : MonoBehaviour
             var visibleWidth = adBackground.image.rectTransform.rect.width * 0.92f;
             imageTrans.sizeDelta = new Vector2(visibleWidth, imageRect.height * (visibleWidth * 1.0f / imageRect.width));
         }
+        www.Dispose();
     }
 
     void Start()
@@ -191,8 +193,9 @@ public class NativeAdContainer : MonoBehaviour
             Mediation.OnNativeAdShown();
             OnNativeShown?.Invoke();
         }
-        // Added on every show call, including when nothing is shown, so close handlers build up
-        // until the next load clears them.
+        // Added on every show call, including when nothing is shown; the earlier one is taken off
+        // first, so one close click runs it once.
+        close.onClick.RemoveListener(OnCloseButtonClicked);
         close.onClick.AddListener(OnCloseButtonClicked);
     }
 }

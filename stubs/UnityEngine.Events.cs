@@ -19,6 +19,7 @@ namespace UnityEngine.Events
     public partial class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
         public void Invoke() { foreach (Delegate d in m_Listeners.ToArray()) ((UnityAction)d)(); }
     }
 

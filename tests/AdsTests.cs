@@ -68,6 +68,11 @@ public class AdsTests
         Assert.False(GameManager.watchingAd);
         Assert.Equal(1, SaveData.GetVideoTimes());
         Assert.True(AdManager.IncentivizedAdAvaialable());
+
+        // A later video with no handler of its own does not pay through the earlier one
+        Mediation.ShowRewardVideo(null);
+        Scene.Frames(0.1f);
+        Assert.Equal(1, SaveData.GetVideoTimes());
     }
 
     [Fact]
