@@ -148,5 +148,6 @@ public class Achievement
     public void ReadSaveData(AchievementSaveData _saveData)
     {
         achievementState = _saveData.achievementState.ParseEnum<AchievementState>();
+        savedAmount = _saveData.savedAmount;
     }
 }

@@ -70,6 +70,9 @@ public class CurrencyManager : MonoBehaviour
             //Currency new system gets initialised to old system
             SetCurrentCoins(oldSystemCurrency);
         }
+
+        //The old system is emptied, so the coins move over only once
+        SaveData.SetCoins(0);
     }
 
 

@@ -262,8 +262,8 @@ public class EnemySpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the spawner to its Start position. isBossBattle is cleared here and is set again
-    /// only by Start.
+    /// Returns the spawner to its Start position. isBossBattle is taken from the kit again, as
+    /// Start does.
     /// </summary>
     public void ResetSpawner()
     {
@@ -272,7 +272,7 @@ public class EnemySpawner : MonoBehaviour
         hasSpawned = false;
         isSelectedForSpawn = false;
         spawningSpecial = false;
-        isBossBattle = false;
+        isBossBattle = GetComponentInParent<OBSKit>().isBossBattle;
         timer = timeUntilSpawn;
         this.transform.localPosition = startPosition;
     }

@@ -88,6 +88,7 @@ public class GameManager : MonoBehaviour
     private void OnDestroy()
     {
         NativeAdContainer.OnNativeShown -= ResetAdData;
+        RemoteSettingsHandler.UpdateRemoteVariables -= UpdateRemoteVariables;
     }
 
     public void CheckForSubscription()
@@ -1342,7 +1343,7 @@ public class GameManager : MonoBehaviour
         }
 
         string currencyAppend = string.Empty;
-        if (currencyDivision < currencyDivisions.Length)
+        if (currencyDivision <= currencyDivisions.Length)
         {
             currencyAppend = currencyDivisions[currencyDivision - 1];
         }

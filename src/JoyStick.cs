@@ -44,13 +44,20 @@ public class JoyStick : MonoBehaviour
         InputHandler.onTouchUp += DisableThumbstick;
         InputHandler.onTouchDown += EnableThumbstick;
         // Hidden right after subscribing. The touch-down handler shows it again, and the handlers
-        // stay subscribed while it is inactive.
+        // stay subscribed while it is inactive, until it is destroyed.
         gameObject.SetActive(false);
 
         // Half the size of the parent rect, so a finger offset of that many pixels maps to 1 unit
         // of stick travel.
         movementRect = foregroundJoystick.parent.GetComponent<RectTransform>().rect.size * 0.5f;
     }
+    private void OnDestroy()
+    {
+        InputHandler.onTouchMove -= UpdateJoystick;
+        InputHandler.onTouchUp -= DisableThumbstick;
+        InputHandler.onTouchDown -= EnableThumbstick;
+    }
+
     /// <summary>
     /// Shifts the stored touch origin by half the direction scaled to the screen, which moves the
     /// axis the next drag reports.

@@ -134,23 +134,11 @@ public class ObsKitSpawner : BaseKitSpawner
     }
 
     /// <summary>
-    /// Normal kits go back to their stack with their spawners reset. Boss kits are destroyed
-    /// instead: their spawners only learn they are boss spawners in Start, which a reused kit
-    /// does not run again.
+    /// Kits go back to their stack with their spawners reset.
     /// </summary>
     protected override void PopKit(int _index = 0)
     {
-        GameObject kitToPop = activeKits[_index];
-        OBSKit kit = kitToPop.GetComponent<OBSKit>();
-
-        if (kit.isBossBattle)
-        {
-            activeKits.RemoveAt(_index);
-            Destroy(kitToPop);
-            return;
-        }
-
-        kit.ResetKit();
+        activeKits[_index].GetComponent<OBSKit>().ResetKit();
         base.PopKit(_index);
     }
 }

@@ -245,7 +245,7 @@ public class SaveData : MonoBehaviour {
 	/// <param name="_coins">Coins value</param>
 	public static void SetCoins(int _coins)
 	{
-		PlayerPrefs.SetInt(COINS_STRING, _coins);
+		PlayerPrefs.SetString(COINS_STRING, _coins.ToString());
 
 		PlayerPrefs.Save();
 	}

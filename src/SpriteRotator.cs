@@ -17,9 +17,8 @@ public class SpriteRotator : UnityEngine.MonoBehaviour
 
 		if (randomOffset)
 		{
-			// The random start offset scales the whole speed vector, so with the default (0, 0,
-			// -360) it turns by up to 359 × 360 degrees about Z.
-			myTrans.Rotate(rotateSpeed * UnityEngine.Random.Range(0, 360));
+			// A random start angle of up to 359 degrees about the spin's axis.
+			myTrans.Rotate(rotateSpeed.normalized * UnityEngine.Random.Range(0, 360));
 		}
 	}
 	

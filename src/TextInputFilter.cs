@@ -19,9 +19,8 @@ public class TextInputFilter : MonoBehaviour
         // Create and populate list of profanities-names. Load this from a resource file.
         TextAsset profanityFile = Resources.Load("profanities") as TextAsset;
         string allProfanities = profanityFile.text;
-        // Splitting on '\n' alone leaves a trailing '\r' on each entry when the file has CRLF
-        // endings, and a blank line yields an empty entry.
-        string[] profanities = allProfanities.Split('\n');
+        // One word a line, with LF or CRLF endings; blank lines are left out.
+        string[] profanities = allProfanities.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         profanitiesToFilter = new string[profanities.Length];
         for (int i = 0; i < profanitiesToFilter.Length; i++)

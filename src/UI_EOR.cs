@@ -78,6 +78,11 @@ public class UI_EOR : MonoBehaviour
 
     }
 
+    private void OnDisable()
+    {
+        CancelInvoke("CheckForRewardedAd");
+    }
+
     public void CheckForSubscription()
     {
         subscribed = GameManager.IsSubscriptionActive;
@@ -174,9 +179,7 @@ public class UI_EOR : MonoBehaviour
         bool incentivizedAvailable = AdManager.IncentivizedAdAvaialable();
 
         // The jackpot state decides whether the double-coins button or the jackpot button is
-        // shown.
-        UpdateJackpot();
-
+        // shown; OnEnable has already updated the jackpot bar.
         doubleCoinsButton.gameObject.SetActive(incentivizedAvailable && !IsJackpot());
         jackpotButton.gameObject.SetActive(incentivizedAvailable && IsJackpot());
         jackpotBar.SetActive(incentivizedAvailable);
@@ -188,7 +191,7 @@ public class UI_EOR : MonoBehaviour
         jackpotButton.GetComponent<Animator>().SetBool("Inactive", !incentivizedAvailable);
 
         // With no rewarded ad ready, it requests one and checks again every 2 seconds until one
-        // becomes available.
+        // becomes available or the screen closes.
         if (!incentivizedAvailable)
         {
             AdManager.RequestIncentivizedAd();

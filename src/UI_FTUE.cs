@@ -87,7 +87,7 @@ public class UI_FTUE : MonoBehaviour
 
     public void DisplaySurroundFTUE()
     {
-        EventPush.PushEvent("TutorialNoPowerPic");
+        EventPush.PushEvent("TutorialSurroundPic");
         SaveData.SetSurroundFTUEComplete();
         TurnOffAllPanels();
         //Open the panel up

@@ -29,6 +29,7 @@ public class UI_OfflineCoins : MonoBehaviour
         CheckForRewardedAd();
         // Reset on each enable so one collection is allowed per showing of the screen.
         coinsCollected = false;
+        CheckForSubscription();
         SetCoinValues();
 
         // On the menu, the main menu is forced behind this screen; store and achievements are
@@ -43,10 +44,6 @@ public class UI_OfflineCoins : MonoBehaviour
 
             PanelManager.Instance.EnableScreen(PanelID.MainMenu);
         }
-
-        // Runs after SetCoinValues, so the subscription container reflects the value read on the
-        // previous enable.
-        CheckForSubscription();
 
         bool isHalloween = RemoteSettingsHandler.GetBool("Halloween", false);
 
@@ -63,6 +60,7 @@ public class UI_OfflineCoins : MonoBehaviour
 
     private void OnDisable()
     {
+        CancelInvoke("CheckForRewardedAd");
         GameManager.Instance.ShowUpgradesFTUEIfNeccessary();
     }
 

@@ -48,6 +48,7 @@ public class UI_Splash : MonoBehaviour
             if (date.DayOfWeek == DayOfWeek.Friday)
             {
                 DateTime friday = new DateTime(date.Year, date.Month, date.Day, 19, 30, 0);
+                if (friday < realTime) friday = friday.AddDays(7);
                 // The weekly reminders are only added when none with that ID exists.
                 if (!PlatformFunction.HasNotificationByID("friday"))
                 {
@@ -57,6 +58,7 @@ public class UI_Splash : MonoBehaviour
             else if (date.DayOfWeek == DayOfWeek.Monday)
             {
                 DateTime monday = new DateTime(date.Year, date.Month, date.Day, 11, 0, 0);
+                if (monday < realTime) monday = monday.AddDays(7);
                 if (!PlatformFunction.HasNotificationByID("monday"))
                 {
                     PlatformFunction.SetLocalNotification("monday", string.Empty, LocManager.instance.Get(272), monday.ToString(), 4);

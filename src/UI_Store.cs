@@ -100,7 +100,7 @@ public class UI_Store : MonoBehaviour
 
     private void Awake()
     {
-        scrollSnap.OnValueChange += UpdateStoreUI;
+        scrollSnap.OnValueChange += _scrollIndex => UpdateStoreUI(ListIndex(_scrollIndex));
         UpdateRemoteVariables();
 
         // Set after the first spawn request in Awake, so subscription items are skipped by both
@@ -141,7 +141,7 @@ public class UI_Store : MonoBehaviour
                     break;
             }
             UpdateStoreUI(_tmp);
-            scrollSnap.SetToTargetPos(_tmp);
+            scrollSnap.SetToTargetPos(ScrollIndex(_tmp));
         }
         else
         {
@@ -246,8 +246,8 @@ public class UI_Store : MonoBehaviour
     {
         if(currentStoreState == StoreState.Characters)
         {
-            // The scroll index maps straight into characterStrings or torchStrings, so the spawned
-            // item order must match those lists with no gaps.
+            // The index is into characterStrings or torchStrings; ListIndex turns a scroll index
+            // into it, past the items the store leaves out.
             currentCharacter = DataManager.characterData[DataManager.characterStrings[_index]];
         }
         else if(currentStoreState == StoreState.Torches)
@@ -323,6 +323,28 @@ public class UI_Store : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The store leaves some list items out, so the Nth item in the scroll is found by the list
+    /// index it was spawned with. Before the store first spawns its items the index is kept.
+    /// </summary>
+    private int ListIndex(int _scrollIndex)
+    {
+        if (_scrollIndex >= activeObjects.Count)
+            return _scrollIndex;
+        return (currentStoreState == StoreState.Characters) ? activeObjects[_scrollIndex].GetComponent<CharacterStoreItem>().storeIndex
+            : activeObjects[_scrollIndex].GetComponent<TorchStoreItem>().storeIndex;
+    }
+
+    private int ScrollIndex(int _listIndex)
+    {
+        for (int i = 0; i < activeObjects.Count; i++)
+        {
+            if (ListIndex(i) == _listIndex)
+                return i;
+        }
+        return _listIndex;
+    }
+
     private bool IsRentButtonAvailable()
     {
         // Renting is offered only when a rewarded ad is ready and no rent is active for either
@@ -371,7 +393,7 @@ public class UI_Store : MonoBehaviour
     {
         // The snapped index selects the item, so the equipped index stays in step with the scroll
         // position.
-        int _index = scrollSnap.GetCurrentIndex();
+        int _index = ListIndex(scrollSnap.GetCurrentIndex());
         switch(currentStoreState)
         {
             case StoreState.Characters:
@@ -486,7 +508,7 @@ public class UI_Store : MonoBehaviour
 
         // The index is captured before the purchase, so the callback refreshes the item that was
         // bought even if the scroll moves meanwhile.
-        int _tmpIndex = scrollSnap.GetCurrentIndex();
+        int _tmpIndex = ListIndex(scrollSnap.GetCurrentIndex());
 
         IAPManager.BuyProduct(_productID, (_message) =>
         {
@@ -618,7 +640,7 @@ public class UI_Store : MonoBehaviour
             SelectCharacter(currentTorch.store_id);
             PlayerPrefs.SetString("rentTorch" + currentTorch.store_id, System.DateTime.Now.AddSeconds(rentCooldown).ToString());
         }
-        UpdateStoreUI(scrollSnap.GetCurrentIndex());
+        UpdateStoreUI(ListIndex(scrollSnap.GetCurrentIndex()));
 
         Debug.Log("Ad Complete");
     }
@@ -759,7 +781,7 @@ public class UI_Store : MonoBehaviour
         // target.
         yield return new WaitForEndOfFrame();
         UpdateStoreUI(_index);
-        scrollSnap.SetToTargetPos(_index);
+        scrollSnap.SetToTargetPos(ScrollIndex(_index));
     }
 
     #endregion
@@ -829,7 +851,7 @@ public class UI_Store : MonoBehaviour
                
                 rentCooldownText.text = string.Empty;
 
-                UpdateStoreUI(scrollSnap.GetCurrentIndex());
+                UpdateStoreUI(ListIndex(scrollSnap.GetCurrentIndex()));
             }
         }
 
@@ -853,7 +875,7 @@ public class UI_Store : MonoBehaviour
                 PlayerPrefs.SetString(TRIAL_OVERRIDE_TORCH, string.Empty);
                 rentCooldownText.text = string.Empty;
 
-                UpdateStoreUI(scrollSnap.GetCurrentIndex());
+                UpdateStoreUI(ListIndex(scrollSnap.GetCurrentIndex()));
             }
         }
     }

@@ -40,6 +40,11 @@ public class AchievementTests
         Assert.Equal(AchievementState.AchievedButNotSeen, Get("achievement_chests_5").AchievementState);
         Assert.Equal(0, Get("achievement_chests_25").savedAmount);
 
+        // The save data read as an object restores the amount too
+        Achievement read = new Achievement();
+        read.ReadSaveData(new AchievementSaveData { achievementState = "Locked", savedAmount = 19000 });
+        Assert.Equal(19000, read.savedAmount);
+
         Scene.Run("UI_Splash.ProceedToGame");
         Assert.Contains("achievementAlert: !", Scene.Screen());
     }

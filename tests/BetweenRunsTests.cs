@@ -64,6 +64,22 @@ public class BetweenRunsTests
     }
 
     [Fact]
+    public void OldSystemCoinsMoveOverOnceSoSpendingThemAllKeepsThemSpent()
+    {
+        Menu(Prefs());
+        SaveData.SetCoins(50);
+        Scene.Restart();
+        Scene.Run("UI_Splash.ProceedToGame");
+        Assert.Equal("50", Coins());
+
+        Scene.Run("UI_Upgrades.SetTabActive 0");
+        Scene.Run("UI_Upgrades.PurchaseUpgrade");
+        Assert.Equal("0", Coins());
+        Scene.Restart();
+        Assert.Equal("0", Coins());
+    }
+
+    [Fact]
     public void UpgradeCostsStartAtHalfThenGrowAQuarterALevelAndTheOfflineRateGrowsWithThem()
     {
         Menu(Prefs("", "\"PlayerUpgrades\":\"10,10,10,10\",\"BigIntCoins\":\"2000\""));

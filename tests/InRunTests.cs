@@ -101,6 +101,12 @@ public class InRunTests
         Assert.Equal(0, EnemiesFrom(wave));
         Scene.Frames(1);
         Assert.Equal(3, EnemiesFrom(wave));
+
+        // A wave kit goes back to its stack and, laid again, still spawns on its countdown
+        ObsKitSpawner.Instance.EORReset();
+        Assert.Same(wave, ObsKitSpawner.Instance.SpawnBossKit());
+        Scene.Frames(1);
+        Assert.Equal(6, EnemiesFrom(wave));
     }
 
     [Fact]
@@ -261,6 +267,14 @@ public class InRunTests
             Assert.Equal(new Vector2(-1, -1), axis);
             Assert.False(JoyStick.instance.gameObject.activeSelf);
             Scene.Run("touch up 810 1800");
+
+            // A destroyed stick no longer answers touches
+            UnityEngine.Object.Destroy(JoyStick.instance.gameObject);
+            Scene.Frames(0.05f);
+            axis = new Vector2(-1, -1);
+            Scene.Run("touch down 540 400");
+            Scene.Run("touch up 540 400");
+            Assert.Equal(new Vector2(-1, -1), axis);
         }
         finally
         {

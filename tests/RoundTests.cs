@@ -226,6 +226,28 @@ public class RoundTests
     }
 
     [Fact]
+    public void EndOfRoundWithNoRewardedAdShowsTheOfferOnceAndLooksForOneOnlyWhileOpen()
+    {
+        Menu();
+        try
+        {
+            KATrackingAD.KATracking.StandInNoFill = true;
+            string log = Scene.Log(() =>
+            {
+                Round(500);
+                Scene.Frames(5);
+            });
+            Assert.Single(log.Split('\n'), line => line.Contains("event:AdTripleCoinShow"));
+            Assert.Contains("LoadRewardVideo", log);
+
+            Scene.Run("UI_EOR.CollectCoins 0");
+            Scene.Frames(1);
+            Assert.DoesNotContain("LoadRewardVideo", Scene.Log(() => Scene.Frames(5)));
+        }
+        finally { KATrackingAD.KATracking.StandInNoFill = false; }
+    }
+
+    [Fact]
     public void EndOfRoundSharesOnceADayRestartsAndReturns()
     {
         Menu();

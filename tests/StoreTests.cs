@@ -57,6 +57,24 @@ public class StoreTests
     }
 
     [Fact]
+    public void AnItemLeftOutOfTheStoreDoesNotShiftTheItemsAfterIt()
+    {
+        Start(Prefs(BatEquipped, ",\"CurrentCharacterIndex\":4"));
+        // A character list with "Power Practical" second and the bat fifth
+        DataManager.characterStrings[1] = "character_power_practical";
+        DataManager.characterStrings[4] = "character_bat";
+        DataManager.characterIDs["character_power_practical"] = 1;
+        DataManager.characterIDs["character_bat"] = 4;
+
+        Assert.Contains("characterNameText: Bat", OpenStore());
+        Assert.Contains("characterNameText: Knight", ScrollTo(2));
+        ScrollTo(3);
+        Scene.Run("UI_Store.SelectCharacter");
+        Assert.Equal("character_bat", SaveData.GetCurrentCharacterString());
+        Assert.Equal(4, SaveData.GetCurrentCharacterIndex());
+    }
+
+    [Fact]
     public void ScrollingShowsEachItemsButtonsAndSelectingEquipsCharactersAndTorches()
     {
         Start(Prefs(BatEquipped + ",\"UnlockedTorches\":\"torch_default;torch_blue\"", ",\"CurrentCharacterIndex\":1"));
