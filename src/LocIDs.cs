@@ -1,6 +1,5 @@
 /// <summary>
-/// Every text of the localisation table. Rows of the table are keyed by these names; the numbered
-/// ones keep the numbers the code passes to LocManager.Get(int).
+/// Every text of the localisation table. Rows of the table are keyed by these names.
 /// </summary>
 public enum LocIDs
 {

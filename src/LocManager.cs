@@ -50,10 +50,5 @@ public class LocManager
 
         return row[column];
     }
-
-    public string Get(int _id)
-    {
-        return Get((LocIDs)_id);
-    }
     #endregion -----------------------------------------------------------------------
 }

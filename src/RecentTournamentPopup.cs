@@ -67,15 +67,15 @@ public class RecentTournamentPopup : MonoBehaviour
         {
             if ("BOSS BATTLE" == _tournament.title)
             {
-                titleLabel.text = LocManager.instance.Get(283);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Tournament_BossBattle_Title);
             }
             else if ("HORDE CHALLENGE" == _tournament.title)
             {
-                titleLabel.text = LocManager.instance.Get(285);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Tournament_Horde_Title);
             }
             else if ("NORMAL MODE" == _tournament.title)
             {
-                titleLabel.text = LocManager.instance.Get(287);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Tournament_Normal_Title);
             }
         }
         if (subTitleLabel != null)

@@ -56,13 +56,13 @@ public class TournamentDetails : MonoBehaviour
         {
             if ("BOSS BATTLE" == _tournament.title)
             {
-                titleLabel.text = LocManager.instance.Get(283);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Tournament_BossBattle_Title);
             } else if ("HORDE CHALLENGE" == _tournament.title)
             {
-                titleLabel.text = LocManager.instance.Get(285);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Tournament_Horde_Title);
             } else if ("NORMAL MODE" == _tournament.title)
             {
-                titleLabel.text = LocManager.instance.Get(287);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Tournament_Normal_Title);
             }
         }
         if (subTitleLabel != null)
@@ -72,15 +72,15 @@ public class TournamentDetails : MonoBehaviour
             // localization key one higher than the matching title.
             if ("BOSS BATTLE" == _tournament.subtitle)
             {
-                subTitleLabel.text = LocManager.instance.Get(284);
+                subTitleLabel.text = LocManager.instance.Get(LocIDs.Tournament_BossBattle_Subtitle);
             }
             else if ("HORDE CHALLENGE" == _tournament.subtitle)
             {
-                subTitleLabel.text = LocManager.instance.Get(286);
+                subTitleLabel.text = LocManager.instance.Get(LocIDs.Tournament_Horde_Subtitle);
             }
             else if ("NORMAL MODE" == _tournament.subtitle)
             {
-                subTitleLabel.text = LocManager.instance.Get(288);
+                subTitleLabel.text = LocManager.instance.Get(LocIDs.Tournament_Normal_Subtitle);
             }
         }
         if (startDateLabel != null)

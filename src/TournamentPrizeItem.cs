@@ -34,15 +34,15 @@ public class TournamentPrizeItem : MonoBehaviour
         {
             if ("First Prize" == prizeBundle.title)
             {
-                titleLabel.text = LocManager.instance.Get(293);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Prize_First_Title);
             }
             else if ("Second Prize" == prizeBundle.title)
             {
-                titleLabel.text = LocManager.instance.Get(294);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Prize_Second_Title);
             }
             else if ("Third Prize" == prizeBundle.title)
             {
-                titleLabel.text = LocManager.instance.Get(295);
+                titleLabel.text = LocManager.instance.Get(LocIDs.Prize_Third_Title);
             }
         }
         // Without a known description the owl reward keeps a multiplier of 1; minimum is set in
@@ -80,11 +80,11 @@ public class TournamentPrizeItem : MonoBehaviour
             {
                 if (isShowCoin)
                 {
-                    descriptionLabel.text = GameManager.Instance.GetCurrencyForUI(amountInGame) + LocManager.instance.Get(52);
+                    descriptionLabel.text = GameManager.Instance.GetCurrencyForUI(amountInGame) + LocManager.instance.Get(LocIDs.Generic_Coins);
                 }
                 else
                 {
-                    descriptionLabel.text = LocManager.instance.Get(297);
+                    descriptionLabel.text = LocManager.instance.Get(LocIDs.Prize_First_Description);
                 }
 
             }
@@ -92,21 +92,21 @@ public class TournamentPrizeItem : MonoBehaviour
             {
                 if (isShowCoin)
                 {
-                    descriptionLabel.text = GameManager.Instance.GetCurrencyForUI(amountInGame) + LocManager.instance.Get(52);
+                    descriptionLabel.text = GameManager.Instance.GetCurrencyForUI(amountInGame) + LocManager.instance.Get(LocIDs.Generic_Coins);
                 }
                 else
                 {
-                    descriptionLabel.text = LocManager.instance.Get(298);
+                    descriptionLabel.text = LocManager.instance.Get(LocIDs.Prize_Second_Description);
                 }
             }
             else if ("Third Prize" == prizeBundle.description)
             {
                 if (isShowCoin)
                 {
-                    descriptionLabel.text = GameManager.Instance.GetCurrencyForUI(amountInGame) + LocManager.instance.Get(52);
+                    descriptionLabel.text = GameManager.Instance.GetCurrencyForUI(amountInGame) + LocManager.instance.Get(LocIDs.Generic_Coins);
                 } else
                 {
-                    descriptionLabel.text = LocManager.instance.Get(299);
+                    descriptionLabel.text = LocManager.instance.Get(LocIDs.Prize_Third_Description);
                 }
             }
         }

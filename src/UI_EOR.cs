@@ -51,7 +51,7 @@ public class UI_EOR : MonoBehaviour
         UpdateJackpot();
         CheckForRewardedAd();
         coinsCollected = false;
-        titleText.text = LocManager.instance.Get(161);
+        titleText.text = LocManager.instance.Get(LocIDs.EOR_Title);
         SetEORCoinValue();
         bool showShare = CheckForMinigame();
         
@@ -148,11 +148,11 @@ public class UI_EOR : MonoBehaviour
         
         if (MinigameManager.currentMinigame == MinigameType.BossBattle)
         {
-            titleText.text = LocManager.instance.Get(322);
+            titleText.text = LocManager.instance.Get(LocIDs.EOR_Title_BossBattle);
         }
         else
         {
-            titleText.text = LocManager.instance.Get(161);
+            titleText.text = LocManager.instance.Get(LocIDs.EOR_Title);
         }
 
         return showShare;

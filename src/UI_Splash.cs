@@ -38,9 +38,9 @@ public class UI_Splash : MonoBehaviour
         // Each reminder is cancelled before being set again, so every launch pushes it 4 or 24
         // hours past now.
         PlatformFunction.CancelNotification("24hour_push");
-        PlatformFunction.SetLocalNotification("24hour_push", string.Empty, LocManager.instance.Get(269), realTime.AddHours(24).ToString());
+        PlatformFunction.SetLocalNotification("24hour_push", string.Empty, LocManager.instance.Get(LocIDs.Reminder_24Hour), realTime.AddHours(24).ToString());
         PlatformFunction.CancelNotification("4hour_push");
-        PlatformFunction.SetLocalNotification("4hour_push", string.Empty, LocManager.instance.Get(270), realTime.AddHours(4).ToString());
+        PlatformFunction.SetLocalNotification("4hour_push", string.Empty, LocManager.instance.Get(LocIDs.Reminder_4Hour), realTime.AddHours(4).ToString());
         // Checks today and the next six days, so exactly one Friday and one Monday are found.
         for (int i = 0; i < 7; i++)
         {
@@ -52,7 +52,7 @@ public class UI_Splash : MonoBehaviour
                 // The weekly reminders are only added when none with that ID exists.
                 if (!PlatformFunction.HasNotificationByID("friday"))
                 {
-                    PlatformFunction.SetLocalNotification("friday", string.Empty, LocManager.instance.Get(271), friday.ToString(), 4);
+                    PlatformFunction.SetLocalNotification("friday", string.Empty, LocManager.instance.Get(LocIDs.Reminder_Friday), friday.ToString(), 4);
                 }
             }
             else if (date.DayOfWeek == DayOfWeek.Monday)
@@ -61,7 +61,7 @@ public class UI_Splash : MonoBehaviour
                 if (monday < realTime) monday = monday.AddDays(7);
                 if (!PlatformFunction.HasNotificationByID("monday"))
                 {
-                    PlatformFunction.SetLocalNotification("monday", string.Empty, LocManager.instance.Get(272), monday.ToString(), 4);
+                    PlatformFunction.SetLocalNotification("monday", string.Empty, LocManager.instance.Get(LocIDs.Reminder_Monday), monday.ToString(), 4);
                 }
             }
         }

@@ -37,17 +37,17 @@ public class SettingsTests
     }
 
     [Fact]
-    public void TextsComeFromTheTableByNameAndByTheNumbersTheCodePasses()
+    public void TextsComeFromTheTableByName()
     {
         Scene.Start();
         Assert.Equal("Unmute", LocManager.instance.Get(LocIDs.Generic_Unmute));
-        Assert.Equal(" coins", LocManager.instance.Get(52));
-        Assert.Equal("Game Over", LocManager.instance.Get(161));
-        Assert.Equal("Boss Battle Over", LocManager.instance.Get(322));
-        Assert.Equal("Your coins are piling up. Come and collect them!", LocManager.instance.Get(270));
-        Assert.Equal("Horde Challenge", LocManager.instance.Get(285));
-        Assert.Equal("Get the highest score", LocManager.instance.Get(288));
-        Assert.Equal("A pouch of coins", LocManager.instance.Get(299));
+        Assert.Equal(" coins", LocManager.instance.Get(LocIDs.Generic_Coins));
+        Assert.Equal("Game Over", LocManager.instance.Get(LocIDs.EOR_Title));
+        Assert.Equal("Boss Battle Over", LocManager.instance.Get(LocIDs.EOR_Title_BossBattle));
+        Assert.Equal("Your coins are piling up. Come and collect them!", LocManager.instance.Get(LocIDs.Reminder_4Hour));
+        Assert.Equal("Horde Challenge", LocManager.instance.Get(LocIDs.Tournament_Horde_Title));
+        Assert.Equal("Get the highest score", LocManager.instance.Get(LocIDs.Tournament_Normal_Subtitle));
+        Assert.Equal("A pouch of coins", LocManager.instance.Get(LocIDs.Prize_Third_Description));
         // A quoted cell keeps its trailing space, as the callers join it to a timer
         Assert.Equal("Time left: ", LocManager.instance.Get(LocIDs.Help_Time_Remain));
 

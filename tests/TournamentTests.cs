@@ -89,7 +89,7 @@ public class TournamentTests : IDisposable
 
     static Button LeaderboardButton => Details.transform.Find("leaderboardButton").GetComponent<Button>();
 
-    static string Coins => GameManager.Instance.GetCurrencyForUI(CurrencyManager.CurrentCoins) + LocManager.instance.Get(52);
+    static string Coins => GameManager.Instance.GetCurrencyForUI(CurrencyManager.CurrentCoins) + LocManager.instance.Get(LocIDs.Generic_Coins);
 
     static void Select(string _title)
     {
