@@ -45,7 +45,7 @@ public class Achievement
     public virtual void Init( string[] _csvData )
     {
         id = _csvData[ (int)BaseCSVColumns.ID ];
-        requiredAmount = _csvData[ (int)BaseCSVColumns.RequiredAmount ].ParseInt(); ;
+        requiredAmount = _csvData[ (int)BaseCSVColumns.RequiredAmount ].ParseInt();
 		rewardValue = _csvData[ (int)BaseCSVColumns.RewardValue ].ParseInt();
 		isAccumulative = (_csvData[ (int)BaseCSVColumns.Accumulative ].ToLower() == "y");
         localisationID = _csvData[ (int)BaseCSVColumns.LocType ].ParseEnum<LocIDs>();
