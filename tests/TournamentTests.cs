@@ -1,4 +1,4 @@
-// Tournaments (issue 9) against the server stand-in, which the tests project builds beside the tests and each test
+// Tournaments against the server stand-in, which the tests project builds beside the tests and each test
 // starts on a free loopback port.
 using System;
 using System.Diagnostics;
